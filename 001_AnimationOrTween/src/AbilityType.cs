@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of performance ability.
+/// </summary>
+public enum AbilityType
+{
+    Show,
+    Dance,
+    Sing
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Hit judgement tiers, from miss to the top tier.
+/// </summary>
+public enum JudgedResult
+{
+    miss,
+
+    good,
+
+    prefect
+
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// Movement phases, in order from waiting to done.
+/// </summary>
+public enum MoveState
+{
+    WaitMove,
+
+    Move,
+
+    MoveOut,
+
+    Done
+}
