@@ -8,6 +8,7 @@ public class HitObjectsValues : StringValue{
 
     public enum HitObjectType{
         HitObjectType_Point = 0,
+        HitObjectType_Circle = HitObjectType_Point,
         HitObjectType_Arc = 1,
         HitObjectType_Slider = 2
     }

@@ -25,7 +25,7 @@ public class LoadManagerScreen : LoadManagerBase {
 		if(go != null){
 			go.SetActiveRecursively (true);
 
-			CameraMoveByFingerN cmbf = Camera.main.gameObject.AddComponent<CameraMoveByFingerN>();
+			CameraMoveByFinger cmbf = Camera.main.gameObject.AddComponent<CameraMoveByFinger>();
 			Debug.Log(go.transform.FindChild("Root_M"));
 			// Expects the bone path Root_M/BackA_M/Chest_M; if one is missing the FindChild chain
 			// throws.

@@ -1036,9 +1036,9 @@ public class MusicController : MonoBehaviour
                 AudioClip clipMiss = Resources.Load("Audio/General/end_lose") as AudioClip;
                 audioPool.PlayOneShot(clipMiss);
             }
-            if (Camera.main.gameObject.GetComponent<CameraMoveByFingerN>() != null)
+            if (Camera.main.gameObject.GetComponent<CameraMoveByFinger>() != null)
             {
-                Camera.main.gameObject.GetComponent<CameraMoveByFingerN>().enabled = false;
+                Camera.main.gameObject.GetComponent<CameraMoveByFinger>().enabled = false;
                 Camera.main.transform.position = new Vector3(0, 1.3f, 4.4f);
             }
         }
@@ -1093,18 +1093,18 @@ public class MusicController : MonoBehaviour
         }
         // The orbit camera is added once, aimed at the centre dancer's chest bone; after that it
         // is only re-enabled.
-        if (Camera.main.gameObject.GetComponent<CameraMoveByFingerN>() == null)
+        if (Camera.main.gameObject.GetComponent<CameraMoveByFinger>() == null)
         {
             Camera.main.transform.parent = null;
             Camera.main.transform.position = new Vector3(0, 1.3f, 4.4f);
             Camera.main.transform.eulerAngles = Vector3.up * 180;
-            CameraMoveByFingerN script = Camera.main.gameObject.AddComponent<CameraMoveByFingerN>();
+            CameraMoveByFinger script = Camera.main.gameObject.AddComponent<CameraMoveByFinger>();
             script.lookAtTarget = allPlayersBase[1].transform.FindChild("Root_M").FindChild("BackA_M").FindChild("Chest_M");
             script.Set();
         }
         else
         {
-            Camera.main.gameObject.GetComponent<CameraMoveByFingerN>().enabled = true;
+            Camera.main.gameObject.GetComponent<CameraMoveByFinger>().enabled = true;
         }
         if (Application.platform != RuntimePlatform.Android)
         {

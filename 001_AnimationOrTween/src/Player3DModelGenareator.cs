@@ -126,6 +126,7 @@ public class Player3DModelGenareator : MonoBehaviour {
 		for(int i = 2; i < strs.Length; i+=2){
 			ChangeElement (strs [i + 1]);
 		}
+		loadedPart = 0;
 		foreach(string accessoryID in accessoryList){
 			StartCoroutine(loadAccessories (accessoryID.ToLower ()));
 		}

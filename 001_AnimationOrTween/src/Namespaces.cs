@@ -1,0 +1,4 @@
+// Namespaces that the scripts import with `using` and that hold nothing.
+namespace Cyvatro.Common { }
+namespace Json { }
+namespace MusicManager { }

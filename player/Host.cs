@@ -1,0 +1,74 @@
+// The start: sets up the engine stand-in as the app starts the game, and delivers what the native app and the player's input send.
+using System;
+using System.IO;
+using com.welsadex.westar.game.model.unity;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Host
+    {
+        /// <summary>A fresh start: engine reset, platform, data folder, scene list and builder, native app
+        /// stand-in, and the objects MyUIKit and UIKitAdapter that the native app sends its messages to.</summary>
+        public static void Start(RuntimePlatform platform)
+        {
+            Engine.Reset();
+            Application.platform = platform;
+            Application.dataPath = DataFolder();
+            Engine.SceneNames.Clear();
+            Engine.SceneNames.AddRange(Scenes.Names());
+            Engine.SceneBuilder = Scenes.Build;
+            UnityMsgReceiver.Reset();
+            // A new app process: MyUIKit.Awake fetches the Java receiver again.
+            MyUIKit.javaObject = null;
+            MyUIKit.javaClass = null;
+            new GameObject("MyUIKit").AddComponent<MyUIKit>();
+            new GameObject("UIKitAdapter").AddComponent<UIKitAdapter>();
+        }
+
+        /// <summary>The repo's data/ folder: beside Game.sln above the running program, else above the current dir.</summary>
+        public static string DataFolder()
+        {
+            foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+                for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                    if (File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+                        return Path.Combine(dir.FullName, "data");
+            return Path.GetFullPath("data");
+        }
+
+        /// <summary>"Object.Method(arg)" as UnitySendMessage("Object", "Method", "arg") delivers it.</summary>
+        public static void Send(string message)
+        {
+            int open = message.IndexOf('(');
+            int dot = open < 0 ? -1 : message.LastIndexOf('.', open);
+            if (dot < 0 || !message.EndsWith(")"))
+                throw new ArgumentException("not Object.Method(arg): " + message);
+            Send(message.Substring(0, dot), message.Substring(dot + 1, open - dot - 1), message.Substring(open + 1, message.Length - open - 2));
+        }
+
+        public static void Send(string objectName, string method, string arg)
+        {
+            GameObject go = GameObject.Find(objectName);
+            if (go == null)
+            {
+                Engine.Log("[player] SendMessage: object " + objectName + " not found");
+                return;
+            }
+            go.SendMessage(method, arg);
+        }
+
+        /// <summary>What NGUI sends to the object under a finger that touches and lifts.</summary>
+        public static void Tap(string objectName)
+        {
+            GameObject go = GameObject.Find(objectName);
+            if (go == null)
+            {
+                Engine.Log("[player] tap: no object " + objectName);
+                return;
+            }
+            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// The start: marks a static method that builds a scene, e.g. [Scene("empty")] static void Empty().
+using System;
+
+namespace Player
+{
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    public class SceneAttribute : Attribute
+    {
+        public readonly string Name;
+        public SceneAttribute(string name) { Name = name; }
+    }
+}

@@ -1,0 +1,21 @@
+// Replacement for NGUI: TweenPosition, tweens the transform's localPosition.
+using UnityEngine;
+
+public class TweenPosition : UITweener
+{
+	public Vector3 from;
+	public Vector3 to;
+
+	protected override void OnUpdate (float factor)
+	{
+		transform.localPosition = from * (1f - factor) + to * factor;
+	}
+
+	public static TweenPosition Begin (GameObject go, float duration, Vector3 pos)
+	{
+		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
+		comp.from = comp.transform.localPosition;
+		comp.to = pos;
+		return comp;
+	}
+}

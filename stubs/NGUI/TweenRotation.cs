@@ -1,0 +1,13 @@
+// Replacement for NGUI: TweenRotation, tweens the transform's localRotation between two sets of Euler angles.
+using UnityEngine;
+
+public class TweenRotation : UITweener
+{
+	public Vector3 from;
+	public Vector3 to;
+
+	protected override void OnUpdate (float factor)
+	{
+		transform.localRotation = Quaternion.Euler(from * (1f - factor) + to * factor);
+	}
+}

@@ -1,0 +1,7 @@
+// Replacement for NGUI: UIFilledSprite, a sprite drawn up to its fillAmount.
+using UnityEngine;
+
+public class UIFilledSprite : UISprite
+{
+	public override Type type { get { return Type.Filled; } }
+}

@@ -1,0 +1,204 @@
+// Tests of the game's classes that the first commit used but did not hold (ObvobexBezierController, AI_RangeMarker, UIScorePanel, InfoValue), through their callers.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MissingClassesTests : IDisposable
+    {
+        readonly List<string> log = TestHost.Start(RuntimePlatform.Android);
+        readonly IDisposable statics = TestHost.KeepStatics(typeof(MusicController), typeof(MainGameSceneController), typeof(DanceWidget));
+
+        public void Dispose()
+        {
+            statics.Dispose();
+        }
+
+        static void Near(Vector3 expected, Vector3 actual)
+        {
+            Assert.True(Vector3.Distance(expected, actual) < 1e-3f, "expected " + expected + ", got " + actual);
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go;
+        }
+
+        // A drag note (DWMoveableNode) builds its Bezier path from the tune's points: the curve runs from
+        // the first point to the last, its 400 samples go into the line renderer, and the sprites are
+        // placed on its ends.
+        [Fact]
+        public void DragNodeCurveRunsThroughItsPathPoints()
+        {
+            Engine.BeginScene();
+            GameObject camGo = new GameObject("Camera");
+            camGo.tag = "MainCamera";
+            Camera cam = camGo.AddComponent<Camera>();
+            cam.orthographic = true;
+            GameObject stage = new GameObject("Stage");
+            GameObject preview = new GameObject("Preview");
+            preview.AddComponent<Animation>();
+            GameObject mainScript = Child(stage, "MainScript");
+            mainScript.tag = "MainScript";
+            mainScript.AddComponent<AudioSource>();
+            MainGameSceneController scene = mainScript.AddComponent<MainGameSceneController>();
+            scene.uiCamera = cam;
+            scene.previewCameraGameObject = preview;
+
+            GameObject nodeGo = new GameObject("DragNode");
+            DWMoveableNode node = nodeGo.AddComponent<DWMoveableNode>();
+            node.uiCamera = cam;
+            node.frontPointSprite = Child(nodeGo, "front");
+            node.frontScalingSprite = Child(nodeGo, "frontScaling");
+            node.endPointSprite = Child(nodeGo, "end");
+            node.endScalingSprite = Child(nodeGo, "endScaling");
+            node.revertSprite = Child(nodeGo, "revert");
+            node.movingSprite = Child(nodeGo, "moving");
+            node.tweenScale = Child(node.movingSprite, "hold").AddComponent<TweenScale>();
+            Engine.EndScene();
+            scene.enabled = false;
+
+            Vector2[] points = { new Vector2(0, 0), new Vector2(100, 200), new Vector2(300, 0) };
+            MusicTune tune = MusicTune.CreateMoveableTune(0f, new MusicTune.BezierPath { points = points, repeatCount = 1, duration = 2f });
+            node.Play(tune, false);
+
+            // The control points as DWMoveableNode computes them from the screen points.
+            Vector3 offset = MainGameSceneController.isiPhoneResolution ? new Vector3(10, 768, 1.4f) : new Vector3(420, 500, 1.4f);
+            Vector3[] p = new Vector3[3];
+            for (int i = 0; i < 3; i++)
+            {
+                p[i] = cam.ScreenToWorldPoint(new Vector3(points[i].x, points[i].y, 0f) + offset) / cam.orthographicSize;
+            }
+
+            Vector3[] way = nodeGo.GetComponent<ObvobexBezierController>().wayPoints;
+            Assert.Equal(400, way.Length);
+            Near(p[0], way[0]);
+            Near(p[2], way[399]);
+            // A quadratic Bezier at t = 133/399 = 1/3.
+            float t = 1f / 3f;
+            Near(p[0] * ((1 - t) * (1 - t)) + p[1] * (2 * t * (1 - t)) + p[2] * (t * t), way[133]);
+
+            Vector3[] line = nodeGo.GetComponent<LineRenderer>().points;
+            Assert.Equal(400, line.Length);
+            Near(way[200], line[200]);
+
+            Near(p[0], node.frontPointSprite.transform.position);
+            Near(p[2], node.endPointSprite.transform.position);
+            Near(p[0], node.movingSprite.transform.position);
+
+            // After the approach beat the sprite travels the curve: halfway through the leg it is on it.
+            TestHost.Frames(45);
+            Vector3 at = node.movingSprite.transform.position;
+            Assert.True(Vector3.Distance(at, p[0]) > 0.1f);
+            float nearest = float.MaxValue;
+            foreach (Vector3 w in way)
+            {
+                nearest = Mathf.Min(nearest, Vector3.Distance(w, at));
+            }
+            Assert.True(nearest < 0.02f, "off the curve by " + nearest);
+        }
+
+        // AI_Range's zone tests through a marker made by CreateMarker: a ring of radius 1 (the marker's
+        // distance from the holder), narrowed to 90 degrees ahead.
+        [Fact]
+        public void RangeZoneFindsTargetsInsideOnly()
+        {
+            GameObject ai = new GameObject("AI");
+            AI_Range range = ai.AddComponent<AI_Range>();
+            range.CreateMarker();
+            AI_RangeMarker marker = range.markersComponents[0];
+            marker.angleView = 90;
+            GameObject target = new GameObject("Target");
+            Engine.Step(0.02f);
+
+            Assert.Equal(1f, marker.runtimeDistance, 3);
+
+            target.transform.position = new Vector3(0.2f, 0, 0.6f);
+            Assert.Equal(new[] { "Zone 0" }, range.ObjectInZoneSimple(target.transform).ToArray());
+            Assert.Equal(Color.magenta, marker.color);
+
+            // Beside (60 degrees off the zone's middle), behind, and too far.
+            foreach (Vector3 outside in new[] { new Vector3(0.6f, 0, 0.35f), new Vector3(0, 0, -0.5f), new Vector3(0, 0, 1.5f) })
+            {
+                target.transform.position = outside;
+                Assert.Empty(range.ObjectInZoneSimple_JS(target.transform));
+                Assert.Equal(Color.red, marker.color);
+            }
+
+            // Turned with the holder, the zone follows.
+            ai.transform.rotation = Quaternion.Euler(0, 90, 0);
+            Engine.Step(0.02f);
+            target.transform.position = new Vector3(0.6f, 0, 0.1f);
+            Assert.Equal(new[] { "Zone 0" }, range.ObjectInZoneSimple_JS(target.transform));
+        }
+
+        // MusicController.ShowScorePanel at the end of a song: the result panel prefab's UIScorePanel
+        // shows the scores MusicController gives it and brings the panel in; its buttons call back.
+        [Fact]
+        public void ResultPanelShowsTheSongsScore()
+        {
+            Engine.BeginScene();
+            GameObject camGo = new GameObject("Camera");
+            camGo.tag = "MainCamera";
+            camGo.AddComponent<Camera>();
+            GameObject uiRoot = new GameObject("UI Root");
+            GameObject mcGo = Child(uiRoot, "MusicController");
+            mcGo.AddComponent<AudioSource>();
+            MusicController mc = mcGo.AddComponent<MusicController>();
+            Engine.EndScene();
+            mc.enabled = false;
+
+            MusicController.useAttribute = false;
+            mc.currMusic.AttrValues = new[] { 1, 1, 1 };
+            mc.currMusic.ScoreLevels = new[] { 0, 1000, 2000, 3000, 4000 };
+            mc.currMusic.TitleImage = "title.png";
+            mc.currMusic.textures["title.png"] = new Texture2D(4, 4);
+            mc.scoreProcesser = new ScoreProcesser(mc.currMusic, 1000);
+            mc.scoreProcesser.mTotalScoreTechn.SafeValue = 2500;
+            mc.scoreProcesser.ClickPerfectCount.SafeValue = 40;
+            mc.scoreProcesser.ClickMissCount.SafeValue = 3;
+            mc.scoreProcesser.maxCombos.SafeValue = 25;
+            mc.allPlayersBase = new GameObject[3];
+            mc.audioPool = Child(mcGo, "AudioPool").AddComponent<AudioSource>();
+
+            mc.ShowScorePanel();
+
+            UIScorePanel panel = (UIScorePanel)UnityEngine.Object.FindObjectOfType(typeof(UIScorePanel));
+            Assert.Equal("2500", panel.technicLabels[0].text);
+            Assert.Equal("40", panel.technicLabels[2].text);
+            Assert.Equal("3", panel.technicLabels[4].text);
+            Assert.Equal("25", panel.technicLabels[5].text);
+            Assert.Equal(mc.currMusic.textures["title.png"], panel.titleTexture.mainTexture);
+            ScoreLevel level = mc.scoreProcesser.GetScoreLevel();
+            Assert.Equal("GameScore_assess_" + level.ToString().Substring(6) + "1@2x", panel.scoreLevelSprite.spriteName);
+            Assert.Equal(mc.scoreProcesser.GetLevelProgress(), panel.scoreProgressSlider.sliderValue, 3);
+            Assert.Equal(uiRoot.transform, panel.transform.parent);
+
+            UIButtonMessage ok = panel.transform.FindChild("UIControl").FindChild("ButtonOK").GetComponent<UIButtonMessage>();
+            Assert.Equal(mcGo, ok.target);
+            Assert.Equal("GameExit", ok.functionName);
+
+            // The board scales in.
+            TestHost.Frames(10);
+            Near(Vector3.one, panel.transform.FindChild("Board").localScale);
+        }
+
+        // TDebug's value-info window lists a watched value once.
+        [Fact]
+        public void DebugInfoListsAValueOnce()
+        {
+            object watched = new System.Text.StringBuilder("42");
+            TDebug.Msg.AddInfo(watched, "answer");
+            TDebug.Msg.AddInfo(watched, "answer");
+            System.Collections.ArrayList infos = (System.Collections.ArrayList)typeof(TDebug)
+                .GetField("infos", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TDebug.Msg);
+            Assert.Single(infos);
+            Assert.Equal("answer", ((InfoValue)infos[0]).name);
+            Assert.Same(watched, ((InfoValue)infos[0]).Get());
+        }
+    }
+}
