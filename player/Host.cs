@@ -66,9 +66,39 @@ namespace Player
                 Engine.Log("[player] tap: no object " + objectName);
                 return;
             }
+            // NGUI's camera only reaches an object through an enabled collider.
+            Collider collider = go.GetComponent<Collider>();
+            if (collider != null && !collider.enabled)
+            {
+                Engine.Log("[player] tap: " + objectName + " takes no tap now (its collider is off)");
+                return;
+            }
             go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
             go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
             go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>Prints the object and its children, one line each: active or not, and each widget's
+        /// sprite name or text (and whether it is disabled), or a TextMesh's text.</summary>
+        public static void Show(string objectName)
+        {
+            GameObject go = GameObject.Find(objectName);
+            if (go == null)
+                Engine.Log("[player] show: no object " + objectName);
+            else
+                Show(go.transform, "");
+        }
+
+        static void Show(Transform t, string indent)
+        {
+            string line = "[player] " + indent + t.name + (t.gameObject.activeSelf ? "" : " (inactive)");
+            foreach (UIWidget w in t.GetComponents<UIWidget>())
+                line += ": " + (w is UISprite s ? s.spriteName : w is UILabel l ? "\"" + l.text + "\"" : w.GetType().Name) + (w.enabled ? "" : " (off)");
+            TextMesh mesh = t.GetComponent<TextMesh>();
+            if (mesh != null) line += ": \"" + mesh.text.Replace("\n", " ") + "\"";
+            Engine.Log(line);
+            for (int i = 0; i < t.childCount; i++)
+                Show(t.GetChild(i), indent + "  ");
         }
     }
 }

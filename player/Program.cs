@@ -15,17 +15,22 @@ namespace Player
   --frames N | --seconds S       stop after N frames / S seconds (default 300 frames at 1/30 s)
   --platform Android|WindowsEditor|...   Application.platform (default Android)
   --answer Name=value            what the native app answers to Name (broadcastUnityMsgWithReturnString, bool questions)
+  --seed N                       Random.seed, so that a run repeats
   --at T ACTION                  at T seconds:
       Object.Method(arg)         a native-app message (UnitySendMessage)
       tap:Name                   OnPress(true), OnPress(false), OnClick to the object Name
       key:KeyCode                a key pressed for one frame
       mouse:x,y[,down|up]        mouse position, button 0 pressed or released
-      touch:x,y[,down|up]        one finger: down begins, up ends, else it moves";
+      touch:x,y[,down|up]        one finger: down begins, up ends, else it moves
+      show:Name                  prints the object Name and its children: active state, widget sprite/text
+      gui                        prints the texts that OnGUI showed in the last frame";
 
         static readonly List<KeyValuePair<float, Action>> actions = new List<KeyValuePair<float, Action>>();
         static float clock;
         static bool mouseDown;
         static Vector2 touchAt;
+        static bool fingerHeld;
+        static float touchedAt = -1f;
 
         public static int Main(string[] args)
         {
@@ -33,6 +38,7 @@ namespace Player
             int frames = 300;
             RuntimePlatform platform = RuntimePlatform.Android;
             Dictionary<string, string> answers = new Dictionary<string, string>();
+            int? seed = null;
             try
             {
                 for (int i = 0; i < args.Length; i++)
@@ -46,6 +52,7 @@ namespace Player
                             string[] kv = args[++i].Split(new[] { '=' }, 2);
                             answers[kv[0]] = kv[1];
                             break;
+                        case "--seed": seed = int.Parse(args[++i]); break;
                         case "--at":
                             float at = Num(args[++i]);
                             At(at, ParseAction(args[++i]));
@@ -67,6 +74,7 @@ namespace Player
             }
 
             Host.Start(platform);
+            if (seed.HasValue) UnityEngine.Random.seed = seed.Value;
             Engine.Log = line => Console.WriteLine(Stamp() + line);
             UnityMsgReceiver.Print = line => Console.WriteLine(Stamp() + line);
             foreach (KeyValuePair<string, string> kv in answers)
@@ -77,6 +85,8 @@ namespace Player
             {
                 clock = frame * Step;
                 RunDue();
+                if (fingerHeld && touchedAt != clock)
+                    Input.SetTouches(MakeTouch(touchAt, Vector2.zero, TouchPhase.Stationary));
                 try
                 {
                     Engine.Step(Step);
@@ -119,6 +129,8 @@ namespace Player
 
         static Action ParseAction(string text)
         {
+            if (text == "gui")
+                return () => Engine.Log("[player] gui: " + string.Join(" | ", GUI.texts).Replace("\n", " "));
             int colon = text.IndexOf(':');
             string kind = colon < 0 ? "" : text.Substring(0, colon);
             string rest = colon < 0 ? "" : text.Substring(colon + 1);
@@ -126,6 +138,8 @@ namespace Player
             {
                 case "tap":
                     return () => Host.Tap(rest);
+                case "show":
+                    return () => Host.Show(rest);
                 case "key":
                     KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), rest);
                     return () => { Input.SetKey(key, true); NextFrame(() => Input.SetKey(key, false)); };
@@ -144,17 +158,15 @@ namespace Player
             throw new ArgumentException("unknown action " + text);
         }
 
-        /// <summary>One finger: Began, Moved or Ended this frame, then Stationary (or lifted) the next.</summary>
+        /// <summary>One finger: Began, Moved or Ended this frame; between down and up it stays on the screen (Stationary).</summary>
         static void Finger(Vector2 pos, string edge)
         {
             TouchPhase phase = edge == "down" ? TouchPhase.Began : edge == "up" ? TouchPhase.Ended : TouchPhase.Moved;
             Vector2 delta = edge == "down" ? Vector2.zero : pos - touchAt;
             touchAt = pos;
             Input.SetTouches(MakeTouch(pos, delta, phase));
-            if (edge == "up")
-                NextFrame(() => Input.SetTouches());
-            else
-                NextFrame(() => Input.SetTouches(MakeTouch(pos, Vector2.zero, TouchPhase.Stationary)));
+            fingerHeld = edge != "up";
+            touchedAt = clock;
         }
 
         static Touch MakeTouch(Vector2 pos, Vector2 delta, TouchPhase phase)

@@ -39,9 +39,5 @@ public class AnimationQueuePlayN : MonoBehaviour {
 		foreach(string s in list){
 			animation.PlayQueued(s);
 		}
-
-		for(int i = 1; i < list.Count; i++){
-			animation.PlayQueued(list[i]);
-		}
 	}
 }

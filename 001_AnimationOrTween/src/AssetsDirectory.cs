@@ -23,7 +23,7 @@ public class AssetsDirectory
     private const string RESOLUTION_ADDRESSABLE_BUNDLE2 = "assetbundles2";
     private static string SongsPath
     {
-        get { return ((Application.platform == RuntimePlatform.Android)?"file://" + Application.streamingAssetsPath + "/Song2/":"file://" + Application.streamingAssetsPath + "/Song/"); }
+        get { return ((Application.platform == RuntimePlatform.Android)?Application.streamingAssetsPath + "/Song2/":"file://" + Application.streamingAssetsPath + "/Song/"); }
     }
 
     private static string AssetsStreamingAssetbundles

@@ -17,6 +17,7 @@ public class CoupleStageCtrl:MonoBehaviour {
 	public ExpressionCtrl opponenetCharExpression;
 	
 	private LoadScenes m_loadScenes;
+	private IEnumerator m_mainCharAnim, m_opponentCharAnim;
 	
 	void Start () {
 	
@@ -242,13 +243,11 @@ public class CoupleStageCtrl:MonoBehaviour {
 	
 	public void PlayOpponentCharAnim(string clipName){
 		if(opponentChar.Character != null){
-			// Only coroutines started by this string name are stopped, so a PlayCharAnim started
-			// from an IEnumerator keeps running.
-			StopCoroutine("PlayCharAnim");
+			StopCoroutine(m_opponentCharAnim);
 			opponentChar.Character.transform.parent.GetComponent<PlayIdleAnimation>().StopIdleAnim();
 			opponenetCharExpression.StopAll();
 			
-			StartCoroutine(PlayCharAnim(clipName, opponentChar.Character, opponenetCharExpression));
+			StartCoroutine(m_opponentCharAnim = PlayCharAnim(clipName, opponentChar.Character, opponenetCharExpression));
 		}else{
 			Debug.LogWarning("opponent char is null!");
 		}
@@ -314,11 +313,11 @@ public class CoupleStageCtrl:MonoBehaviour {
 	
 	public void PlayMainCharAnim(string clipName){
 		if(mainChar.Character != null){
-			StopCoroutine("Play Char Anim");
+			StopCoroutine(m_mainCharAnim);
 			mainChar.Character.transform.parent.GetComponent<PlayIdleAnimation>().StopIdleAnim();
 			manCharExpression.StopAll();
 			
-			StartCoroutine(PlayCharAnim(clipName, mainChar.Character, manCharExpression));
+			StartCoroutine(m_mainCharAnim = PlayCharAnim(clipName, mainChar.Character, manCharExpression));
 		}else{
 			Debug.LogWarning("main char is null!");
 		}

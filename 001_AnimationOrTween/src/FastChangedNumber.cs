@@ -19,9 +19,9 @@ public class FastChangedNumber : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// iTween passes an int here because the from and to values are ints.
+	/// iTween passes the value as a float, even when from and to are ints.
 	/// </summary>
-	private void onupdate(int val){
-		label.text = string.Empty + val;
+	private void onupdate(float val){
+		label.text = string.Empty + (int)val;
 	}
 }

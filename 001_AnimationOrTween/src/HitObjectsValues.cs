@@ -126,14 +126,14 @@ public class HitObjectsValues : StringValue{
                     break;
                 }
             }else{
-                tmpBMP = listTimingPoints[i].mTimingPointsValues.mBMP;
                 if(listTimingPoints[i].mTimingPointsValues.mTimeOffset > mStartTime){
                     tmpTP = i-1;
                     break;
                 }
+                tmpBMP = listTimingPoints[i].mTimingPointsValues.mBMP;
             }
             if(i == (listTimingPoints.Count -1)){
-                tmpTP = i-1;
+                tmpTP = i;
                 break;
             }
         }
@@ -154,8 +154,8 @@ public class HitObjectsValues : StringValue{
             mMoveTime = (long)mSliderLength;
         }
 
-        // With the example above and tick rate 1: 1000 / (140 / 140 * 1) * 0.001 = 1.0.
-        mTickTime = mMoveTime / (mSliderLength / (sliderMultiplier*100) * sliderTickRate)*0.001f;
+        // With the example above and tick rate 1: 1000 / (140 / 140 * 1 * 2) * 0.001 = 0.5.
+        mTickTime = mMoveTime / (mSliderLength / (sliderMultiplier*100) * sliderTickRate * mRepeatTimes)*0.001f;
 
     }
 

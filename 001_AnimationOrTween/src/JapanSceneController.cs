@@ -81,10 +81,9 @@ public class JapanSceneController : MonoBehaviour
 			else if(cb.buildingType == building)
 			{
 
-				// A hidden tag makes break leave the foreach, so later buildings are not visited.
-				// Only status 7 passes a hidden tag.
+				// A hidden tag is skipped; only status 7 passes it.
 				if(status != 7 && cb.buildingTag.isShow == false) 
-					break;
+					continue;
 				switch(status)
 				{
 				case 1:

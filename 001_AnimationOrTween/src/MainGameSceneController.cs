@@ -8,7 +8,7 @@ public class MainGameSceneController : MonoBehaviour
 {
 	
 	public static bool isiPhoneResolution = true;
-	public static bool DebugMode = true;
+	public static bool DebugMode = false;
 	private float offsetTime = 1.0f;
 	
 	/// <summary>

@@ -465,8 +465,8 @@ public class MainTriggerController : MonoBehaviour {
 		RaycastHit hit = new RaycastHit();
 		if(Physics.Raycast(Camera.main.ScreenPointToRay(position), out hit, Camera.main.farClipPlane - Camera.main.nearClipPlane, Camera.main.cullingMask))
 		{
-			// Colliders sit on child objects, so the sphere is the parent.
-			GameObject gameObject = hit.collider.gameObject.transform.parent.gameObject;
+			// Colliders sit on child objects, so the sphere is the parent (or the hit object when it has none).
+			GameObject gameObject = hit.collider.gameObject.transform.parent ? hit.collider.gameObject.transform.parent.gameObject : null;
 			if(!gameObject)
 			{
 				gameObject = hit.collider.gameObject;

@@ -213,7 +213,7 @@ public class MoveNode : BaseNode
                 {
                     lineRenderer.SetPosition((temp * i) + j, pointList[(temp * i) + j] + Vector3.forward * 10);
                 }
-                tranEndPoint.position = pointList[(temp * i) + temp - 1];
+                if (temp > 0) tranEndPoint.position = pointList[(temp * i) + temp - 1];
             }
             else
             {

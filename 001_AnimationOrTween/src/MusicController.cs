@@ -153,9 +153,8 @@ public class MusicController : MonoBehaviour
             for (int i = 0; i < points.Length; i++)
             {
                 // Converts each climax start from milliseconds to a fraction of the clip length
-                // for the progress bar, e.g. 60000 ms in a 120 s clip gives 0.5; this relies on
-                // mValues1 being a float, since integer division would truncate.
-                points[i] = currMusic.ClimaxValues[i].mValues1 / 1000 / audioSource.clip.length;
+                // for the progress bar, e.g. 60000 ms in a 120 s clip gives 0.5.
+                points[i] = currMusic.ClimaxValues[i].mValues1 / 1000f / audioSource.clip.length;
             }
             uiInfoPanel.SetSongClimaxPoints(points);
         }
@@ -181,11 +180,11 @@ public class MusicController : MonoBehaviour
         // Rejection sampling: a site is retried (i-- then continue) until it is unique and lands
         // on a circle note, so a song with too few distinct circle notes in the allowed range
         // never leaves this loop.
+        if (currMusic.HitObjectsValues.Count <= 40) propsSite = new int[i];
         for (; i < propsSite.Length; i++)
         {
             // Prop sites are note indices drawn from [20, count-20), so the first and last 20
-            // notes never carry a prop; the song needs more than 40 hit objects or the range is
-            // empty or inverted.
+            // notes never carry a prop; a song of 40 hit objects or fewer has no site.
             int site = UnityEngine.Random.Range(20, currMusic.HitObjectsValues.Count - 20);
             bool flag = false;
             for (int j = 0; j < i; j++)
@@ -263,7 +262,6 @@ public class MusicController : MonoBehaviour
         // skips its slot so the first note-bound site is next.
         if (props != null && props.Length > 0 && props[0] == "SuperLightCurtain")
         {
-            GameObject temp = Instantiate(Resources.Load("Prefabs/General/Prop")) as GameObject;
             gameProps.UseProps(null, "SuperLightCurtain");
             gameProps.props.Remove("SuperLightCurtain");
             propsIndex++;
@@ -687,9 +685,8 @@ public class MusicController : MonoBehaviour
         for (int i = 0; i < currMusic.BreakPeriods.Count; i++)
         {
             BreakPeriods bre = currMusic.BreakPeriods[i];
-            // Break times are given in milliseconds. Dividing by 1000 gives seconds only if the
-            // fields are floats; with integer fields the fraction would be cut off.
-            if (MyUtil.BetweenFloat(audioSource.time, bre.mStartTime / 1000, bre.mEndTime / 1000))
+            // Break times are given in milliseconds.
+            if (MyUtil.BetweenFloat(audioSource.time, bre.mStartTime / 1000f, bre.mEndTime / 1000f))
             {
                 isBreak = true;
                 break;
@@ -921,11 +918,6 @@ public class MusicController : MonoBehaviour
         {
             GameObject goScorePanel = Resources.Load(useAttribute ? "Prefabs/General/UIScorePanel" : "Prefabs/General/UIScorePanelNoAttr") as GameObject;
             objScorePanel = Instantiate(goScorePanel) as GameObject;
-            // The lose sound plays for levels up to and including B; this depends on how
-            // ScoreLevel is ordered.
-            AudioClip clipWin = scoreProcesser.GetScoreLevel() <= ScoreLevel.Level_B ?
-                Resources.Load("Audio/General/end_lose") as AudioClip : Resources.Load("Audio/General/end_win") as AudioClip;
-            AudioSource.PlayClipAtPoint(clipWin, Vector3.zero);
 
             uiscr = objScorePanel.GetComponent<UIScorePanel>();
             if (!useAttribute) uiscr.LoadHeads();

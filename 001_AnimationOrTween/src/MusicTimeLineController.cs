@@ -292,8 +292,8 @@ public class MusicTimeLineController : MonoBehaviour
 	string[] replayData;
 	public void SetReplayData(string data)
 	{
-		// Replay data has one '|' field per tune group; "m" marks a miss. currentTuneIndex is
-		// already one past the group being played, hence the -1.
+		// Replay data has one '|' field per tune group, an "m" per missed tune: that many of its tunes
+		// replay as misses. currentTuneIndex is already one past the group being played, hence the -1.
 		replayData = data.Split('|');
 		autoPlay = true;
 	}
@@ -325,7 +325,7 @@ public class MusicTimeLineController : MonoBehaviour
 							widget.GetComponentInChildren<Collider>().enabled = false;
 						}
 						float offset = 0;
-						if(replayData.Length > currentTuneIndex && replayData[currentTuneIndex - 1].Equals("m"))
+						if(replayData.Length > currentTuneIndex && System.Array.IndexOf(nextTunes, tune) < replayData[currentTuneIndex - 1].Length)
 								offset = -1;
 						widget.autoPlay(offset);
 					}
@@ -341,7 +341,7 @@ public class MusicTimeLineController : MonoBehaviour
 						normalWidget.GetComponentInChildren<Collider>().enabled = false;
 					}
 					float offset = 0;
-					if(replayData.Length > currentTuneIndex && replayData[currentTuneIndex - 1].Equals("m"))
+					if(replayData.Length > currentTuneIndex && System.Array.IndexOf(nextTunes, tune) < replayData[currentTuneIndex - 1].Length)
 							offset = -1;
 					normalWidget.autoPlay(offset);
 				}

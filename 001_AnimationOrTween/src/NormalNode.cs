@@ -120,12 +120,11 @@ public class NormalNode : BaseNode
 
         if (isClone)
         {
-            // clickResult starts at its default value; a clone reaching this point already judged
-            // non-miss does nothing more.
-            if (clickResult == DanceResult.miss)
+            // clickResult is still none when the clone was never pressed: it is a miss.
+            if (clickResult == DanceResult.none)
             {
                 gameObject.SetActiveRecursively(false);
-                AlertScore(clickResult, transform.position);
+                AlertScore(DanceResult.miss, transform.position);
 
                 RemoveCircle(ts);
             }

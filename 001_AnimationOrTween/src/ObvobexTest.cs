@@ -23,7 +23,6 @@ public class ObvobexTest : MonoBehaviour {
     /// </summary>
     public void drawCurve(Vector2[] path) {
         bezierController = root.AddComponent<ObvobexBezierController>();
-        root.transform.parent = root.transform;
         root.transform.position = root.transform.position;
 
 

@@ -15,9 +15,8 @@ public class PartyParticleController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		_lifeTime += Time.deltaTime;
-		// _lifeTime is never reset here, so when shown again the object is hidden on the first
-		// frame.
 		if(_lifeTime > 10) {
+			_lifeTime = 0;
 			gameObject.SetActiveRecursively(false);
 		}
 	}

@@ -369,6 +369,7 @@ public class PianoMiniGameController : MonoBehaviour {
 		
 		enableButton(false);
         lifeCount--;
+		firedCount = 0;
 		timerPauseFlag = true;
 		timeProgress.gameObject.SetActiveRecursively(false);
 		

@@ -19,7 +19,8 @@ public class PianoSongParser {
 			}
 			if (line.Trim().StartsWith("/*")) {
 				multiLineComments = true;
-			} else if (line.Trim().EndsWith("*/")) {
+			}
+			if (line.Trim().EndsWith("*/")) {
 				multiLineComments = false;
 				continue;
 			}

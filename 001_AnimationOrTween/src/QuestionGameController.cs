@@ -349,11 +349,8 @@ public class QuestionGameController : MonoBehaviour {
 	            QuestionLibParser p = new QuestionLibParser();
 	            List<QuestionLibNode> tempList = p.parse(www.text);
 	            questionLibNodeList = new List<QuestionLibNode>();
-	            for (int i=0; i<tempList.Count; i++){
-	                // The upper bound is exclusive, so the last remaining element is never picked.
-	                // Because i grows while Count shrinks, only about half the entries are moved
-	                // into the new list.
-	                int index = Random.Range(0,tempList.Count-1);
+	            while (tempList.Count > 0){
+	                int index = Random.Range(0,tempList.Count);
 	                questionLibNodeList.Add(tempList[index]);
 	                tempList.RemoveAt(index);
 	

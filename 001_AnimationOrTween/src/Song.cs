@@ -50,9 +50,10 @@ public class Song {
 				// section before it.
 				normalTunesCount[phaseIndex] = phaseCount;
 			} else if(tunes[0].TuneTime > clitmaxArray[phaseIndex][1]) {
-				// The first note after a climax starts the next count but is not counted itself.
+				// The first note after a climax closes the count before it and is the next count's first.
+				normalTunesCount[phaseIndex] = phaseCount;
 				phaseIndex++;
-				phaseCount = 0;
+				phaseCount = 1;
 			}
 		}
 		// The last section is stored after the loop. When a climax is the chart's final section,

@@ -4,9 +4,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 
 /// <summary>
-/// Singleton parser whose section flags live on the instance and are never reset at the start of
-/// parseSong, so a chart that ends while still inside a section carries that state into the next
-/// parse.
+/// Singleton parser; parseSong clears its section and comment flags first.
 /// </summary>
 public class SongParser {
 	private static SongParser parser;
@@ -93,9 +91,10 @@ public class SongParser {
 		Song song = new Song();
 		string line;
 		StringReader reader = new StringReader(text);
+		parsingTunes = parsingClimax = multiLineComments = false;
 
 		while((line = reader.ReadLine()) != null) {
-			if(line.Trim().StartsWith("/*")) {
+			if(line.Trim().StartsWith("/*") && !line.Trim().EndsWith("*/")) {
 				multiLineComments = true;
 				Debug.Log("~~");
 				continue; 
@@ -147,8 +146,8 @@ public class SongParser {
 							tune.WillPlayAtIndex = UnityEngine.Random.Range(0, 3);
 							tunes[i] = tune;
 						}
-						else if(moveableNodeRegex.IsMatch(line)) {
-							tunes = parseMoveableTune(line);
+						else if(moveableNodeRegex.IsMatch(s)) {
+							tunes[i] = parseMoveableTune(s)[0];
 						}
 					}
 					// Lines whose first segment failed to parse are dropped; later null entries

@@ -111,7 +111,7 @@ public class UICoupleDriefingPanel : MonoBehaviour {
             uispriteLevelSim.spriteName = "GameScore_assess_D1@2x";
         }
         else if (scoreLevel == ScoreLevel.Level_C) {
-            uispriteLevelSim.spriteName = "c";
+            uispriteLevelSim.spriteName = "GameScore_assess_C1@2x";
         }
         else if (scoreLevel == ScoreLevel.Level_B) {
             uispriteLevelSim.spriteName = "GameScore_assess_B1@2x";

@@ -225,9 +225,8 @@ public class Curve : IDisposable {
   /// <returns>Indeks curve po którym należy szukać.</returns>
   public int GetNearestCurveSmoothPoint(float position)
   {
-    // Integer division: 1 / Length is 0 for any length above 1, so the index comes out 0.
-    float deltaPosition = 1 / curveController.wayPoints.Length;
-    int index = (int)(position * deltaPosition);
+    float deltaPosition = 1f / curveController.wayPoints.Length;
+    int index = (int)(position / deltaPosition);
     return index;
   }
 

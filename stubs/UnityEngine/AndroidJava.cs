@@ -70,8 +70,10 @@ namespace UnityEngine
 	{
 		public AndroidJavaClass(string className) : base(FindClass(className), null) { }
 
+		// Only Android has Java: elsewhere no class is found, as where Unity has no Java.
 		static Type FindClass(string className)
 		{
+			if (Application.platform != RuntimePlatform.Android) return null;
 			foreach (Assembly a in AssetsJson.Assemblies())
 			{
 				Type t = a.GetType(className);

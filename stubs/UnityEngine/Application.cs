@@ -41,7 +41,6 @@ namespace UnityEngine
 
 		// Everything is local: every level is streamed.
 		public static float GetStreamProgressForLevel(string levelName) { return 1f; }
-		public static float GetStreamProgressForLevel(int levelIndex) { return 1f; }
 
 		public static void RegisterLogCallback(LogCallback handler) { logHandler = handler; }
 

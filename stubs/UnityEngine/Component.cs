@@ -18,8 +18,6 @@ namespace UnityEngine
 		// Per-frame work of the engine's own components (audio, animation...): see Engine.Step.
 		protected internal virtual void EngineTick() { }
 
-		public bool CompareTag(string tag) { return go.tag == tag; }
-
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public Component GetComponent(string type) { return go.GetComponent(type); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }

@@ -52,6 +52,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Application.Reset();
+			GUI.Reset();
 		}
 
 		public static void BeginScene() { building++; }

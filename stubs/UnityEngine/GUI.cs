@@ -24,6 +24,8 @@ namespace UnityEngine
 		/// <summary>The host types this text: the next TextField returns it once.</summary>
 		public static void Type(string text) { typed = text; }
 
+		internal static void Reset() { shown.Clear(); shownFrame = -1; clicks.Clear(); typed = null; }
+
 		internal static void Show(string text)
 		{
 			if (shownFrame != Time.frameCount) { shown.Clear(); shownFrame = Time.frameCount; }

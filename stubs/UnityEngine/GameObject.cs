@@ -74,8 +74,11 @@ namespace UnityEngine
 			return c;
 		}
 
+		// [RequireComponent] types come first when missing.
 		public Component AddComponent(Type componentType)
 		{
+			foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+				if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			Component c = AttachNew(componentType);
 			if (activeInHierarchy && Engine.IsLive(this)) Engine.Wake(c);
 			return c;
@@ -134,8 +137,6 @@ namespace UnityEngine
 			for (int i = 0; i < a.Length; i++) a[i] = (T)(object)l[i];
 			return a;
 		}
-
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }

@@ -10,8 +10,6 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -55,12 +53,10 @@ namespace UnityEngine
 			if (pressed) { if (nextHeld.Add(key)) nextDown.Add(key); }
 			else if (nextHeld.Remove(key)) nextUp.Add(key);
 		}
-		public static void SetMouseButton(int button, bool pressed) { SetKey(KeyCode.Mouse0 + button, pressed); }
-		public static void SetMousePosition(Vector3 position) { nextMouse = position; }
 		public static void SetMouse(Vector3 position, bool button0)
 		{
-			SetMousePosition(position);
-			SetMouseButton(0, button0);
+			nextMouse = position;
+			SetKey(KeyCode.Mouse0, button0);
 		}
 		// The touches of the next frame only (none afterwards unless set again).
 		public static void SetTouches(params Touch[] touches) { nextTouches = touches ?? new Touch[0]; }

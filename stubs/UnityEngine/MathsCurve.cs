@@ -7,12 +7,7 @@ namespace UnityEngine
 	public struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
-		public int tangentMode;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0; outTangent = 0; tangentMode = 0; }
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; tangentMode = 0;
-		}
+		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0; outTangent = 0; }
 	}
 
 	[Serializable]
@@ -50,8 +45,6 @@ namespace UnityEngine
 			k.Insert(i, key);
 			return i;
 		}
-
-		public void RemoveKey(int index) { k.RemoveAt(index); }
 
 		// Both tangents of the key get a blend of the slopes to its neighbours; weight 0 = their mean.
 		public void SmoothTangents(int index, float weight)

@@ -14,7 +14,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -34,14 +33,10 @@ namespace UnityEngine
 		internal float prog;
 		public bool isDone { get { return done; } }
 		public float progress { get { return prog; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-
 		public static void print(object message) { Debug.Log(message); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
@@ -58,7 +53,6 @@ namespace UnityEngine
 			object r = Engine.CallByName(this, methodName, value);
 			return r is IEnumerator e ? Engine.StartCoroutine(this, e, methodName) : null;
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		public void StopCoroutine(string methodName)
 		{
@@ -68,7 +62,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in Engine.coroutines) if (ReferenceEquals(c.owner, this) && ReferenceEquals(c.routine, routine)) c.stopped = true;
 		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in Engine.coroutines) if (ReferenceEquals(c.owner, this)) c.stopped = true;

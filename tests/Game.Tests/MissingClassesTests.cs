@@ -187,6 +187,39 @@ namespace Game.Tests
             Near(Vector3.one, panel.transform.FindChild("Board").localScale);
         }
 
+        // The pose screen after the results (MusicController.HideScorePanel, reached from the share
+        // button): Camera.main gets the finger camera (CameraMoveByFinger), aimed at the centre dancer's chest.
+        [Fact]
+        public void PoseScreenCameraLooksAtTheCentreDancer()
+        {
+            Engine.BeginScene();
+            GameObject camGo = new GameObject("Camera");
+            camGo.tag = "MainCamera";
+            camGo.AddComponent<Camera>();
+            GameObject mcGo = new GameObject("MusicController");
+            mcGo.AddComponent<AudioSource>();
+            MusicController mc = mcGo.AddComponent<MusicController>();
+            Engine.EndScene();
+            mc.enabled = false;
+            GameObject[] dancers = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+            {
+                dancers[i] = new GameObject("Dancer" + i);
+                dancers[i].AddComponent<Animation>();
+            }
+            Transform chest = Child(Child(Child(dancers[1], "Root_M"), "BackA_M"), "Chest_M").transform;
+            chest.localPosition = new Vector3(0, 1.2f, 0);
+            mc.allPlayersBase = dancers;
+
+            mc.SendMessage("HideScorePanel");
+            TestHost.Frames(1);
+
+            CameraMoveByFinger finger = camGo.GetComponent<CameraMoveByFinger>();
+            Assert.Same(chest, finger.lookAtTarget);
+            Assert.Equal(7f, finger.maxPositionZ);
+            Near((chest.position - camGo.transform.position).normalized, camGo.transform.forward);
+        }
+
         // TDebug's value-info window lists a watched value once.
         [Fact]
         public void DebugInfoListsAValueOnce()
