@@ -370,6 +370,7 @@ public class PianoMiniGameController : MonoBehaviour {
 		enableButton(false);
         lifeCount--;
 		firedCount = 0;
+		CancelInvoke("TimerDelay");
 		timerPauseFlag = true;
 		timeProgress.gameObject.SetActiveRecursively(false);
 		

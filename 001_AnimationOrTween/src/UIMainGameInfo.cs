@@ -298,7 +298,7 @@ public class UIMainGameInfo : MonoBehaviour {
 		TweenScale vTween1 = uispriteCombosTag.GetComponent<TweenScale>() as TweenScale;
 		vTween1.Reset();
 		vTween1.style = UITweener.Style.Once;
-		vTween.delay = 0.1f;
+		vTween1.delay = 0.1f;
 		vTween.duration = 0.3f;
 		vTween1.duration = 0.05f;
 		vTween1.from = v3CombosTagScale* 1.6f;

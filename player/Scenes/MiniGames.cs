@@ -161,7 +161,7 @@ namespace Player
 
             game.congratulationPref = Congratulation(Engine.CreatePrefab("CongratulationPanel")).gameObject;
             game.failedPanelPref = Engine.CreatePrefab("FailedPanel");
-            Add<UISprite>(game.failedPanelPref).spriteName = "little_game words_timeup_hd";
+            Add<UISprite>(game.failedPanelPref).spriteName = "FailedPanel";
             game.pauseAndResumePref = Engine.CreatePrefab("PauseAndResumePanel");
             // The game points the buttons' target at itself.
             Button(Obj("ExitButton", game.pauseAndResumePref), null, "BackToHome");

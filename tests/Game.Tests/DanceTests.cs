@@ -247,6 +247,20 @@ namespace Game.Tests
             Assert.False(mc.hpSlider.gameObject.activeSelf);
         }
 
+        // The combo pop: number and tag grow to 1.6x in 0.05 s, then both wait 0.1 s before they shrink back.
+        [Fact]
+        public void TheComboTagWaitsWithTheNumberBeforeItShrinks()
+        {
+            UIMainGameInfo info = Load(Song + "#songDiff#1#props#").uiInfoPanel;
+            info.SetCombosNum(2);
+            TestHost.Frames(7, 0.02f);
+            Assert.Equal(1.6f, info.uilabelCombosNum.transform.localScale.x, 3);
+            Assert.True(info.uispriteCombosTag.transform.localScale.x > 1.4f, "the tag shrank at once");
+            TestHost.Frames(25, 0.02f);
+            Assert.Equal(1f, info.uilabelCombosNum.transform.localScale.x, 3);
+            Assert.Equal(1f, info.uispriteCombosTag.transform.localScale.x, 3);
+        }
+
         // A slider too short for ten slices of its line still gets its whole line and end point.
         [Fact]
         public void AShortSliderDrawsItsWholeLine()

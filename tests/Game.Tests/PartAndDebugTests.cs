@@ -1,7 +1,6 @@
 // Tests of the 002_part assets (clouds and wind, AI range zones, curves, the gizmo helpers) and of the debug tools (Cheat, TDebug, DanceTest), through their own code.
 using System;
 using System.Collections.Generic;
-using com.welsadex.westar.game.model.unity;
 using UnityEngine;
 using Xunit;
 
@@ -104,14 +103,19 @@ namespace Game.Tests
             Assert.NotSame(aheadRenderer.materials[0], behind.GetComponent<ParticleRenderer>().materials[0]);
         }
 
-        // A wind with no controller below the volume: the clouds stay where they are.
+        // The volume takes its wind from below itself only: a wind set elsewhere is dropped at Awake, and
+        // with no wind the clouds stay where they are.
         [Fact]
-        public void CloudsStayWithoutAWind()
+        public void CloudsStayWithoutAWindBelowTheVolume()
         {
+            Engine.BeginScene();
             GameObject volumeGo = new GameObject("Clouds");
-            volumeGo.AddComponent<CloudVolumeController>();
+            CloudVolumeController volume = volumeGo.AddComponent<CloudVolumeController>();
+            volume.windController = new GameObject("Wind").AddComponent<WindController>();
             GameObject cloud = Child(volumeGo, "Cloud", new Vector3(0, 0, 3));
             cloud.AddComponent<CloudContainer>();
+            Engine.EndScene();
+            Assert.True(volume.windController == null);
             TestHost.Frames(3, 0.1f);
             Near(new Vector3(0, 0, 3), cloud.transform.position);
         }
@@ -194,7 +198,8 @@ namespace Game.Tests
             Near(new Vector3(10, 0, 0), curve.curvePoints[0]);
             Near(Vector3.zero, curve.curvePoints[99]);
 
-            // The middle point goes at the end of the frame; the line then runs straight from end to end.
+            // A removed point goes at the end of the frame (out-of-range indices are ignored); without the
+            // middle point the line runs straight from end to end.
             curve.AddCurveControlPoint(new Vector3(10, 10, 0), false);
             curve.RemoveCurveControlPoint(3, false);
             curve.RemoveCurveControlPoint(7, false);
@@ -361,7 +366,7 @@ namespace Game.Tests
             Assert.Equal(1, calls);
 
             GameObject cloud = new GameObject("Cloud");
-            ParticleEmitter emitter = cloud.GetComponent<ParticleEmitter>() ?? cloud.AddComponent<ParticleEmitter>();
+            ParticleEmitter emitter = cloud.AddComponent<ParticleEmitter>();
             cloud.AddComponent<CloudController>();
             cloud.transform.position = new Vector3(1, 0, 0);
             cloud.SendMessage("OnDrawGizmos");
@@ -489,7 +494,7 @@ namespace Game.Tests
 
         // The Dance scene's debug panel (DanceTest): it shows LoadManager's settings, its button shows the
         // popups, checkbox and sliders, which set LoadManager's difficulty, attribute, autoplay and speed, and
-        // the song switch reloads the scene with them. Outside the editor and the phones it is active.
+        // the song switch reloads the scene with them. It marks itself active off the phones (here, the editor).
         [Fact]
         public void DanceTestPanelSetsTheNextDance()
         {
