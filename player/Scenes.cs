@@ -76,6 +76,15 @@ namespace Player
             return go;
         }
 
+        /// <summary>The camera tagged MainCamera (Camera.main), under parent when given.</summary>
+        public static GameObject MainCamera(GameObject parent = null)
+        {
+            GameObject cam = Obj("Main Camera", parent);
+            cam.tag = "MainCamera";
+            Add<Camera>(cam);
+            return cam;
+        }
+
         public static T Add<T>(GameObject go) where T : Component
         {
             return go.AddComponent<T>();

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// AvataBuildingCtrl imports this namespace; CharacterGenerator itself is used without it everywhere else.
-namespace AvatarSystem { }
-
 /// <summary>
 /// Builds a character from asset bundles. The config is "gender|animation|type|element|type|element|...",
 /// as Player3DModelGenareator.parseConfig writes it, for example "woman|woman|hair|10081_woman_hair-0".
@@ -15,11 +12,7 @@ namespace AvatarSystem { }
 /// Bundles are shared by every generator and stay loaded until they are unloaded.
 /// </summary>
 public class CharacterGenerator {
-	public static string[] characterElementsType = new string[]{
-		"face", "hair", "coat", "pant", "shoes",
-		"coatpant", "pantshoes", "coatpantshoes", "leg", "upbody", "foot",
-		"body", "bag"
-	};
+	public static string[] characterElementsType = LoadPlayerModel.characterElementsType;
 
 	/// <summary>
 	/// Worn on a bone and loaded by Player3DModelGenareator, not combined here. The type is the second

@@ -59,9 +59,7 @@ namespace Player
         [Scene("CoupleStage")]
         static void CoupleStage()
         {
-            GameObject mainCamera = Obj("Main Camera");
-            mainCamera.tag = "MainCamera";
-            Add<Camera>(mainCamera);
+            MainCamera();
 
             GameObject stage = Obj("Stage");
             GameObject main = Avatar("MainChar", stage);

@@ -15,9 +15,7 @@ namespace Player
         /// <summary>The scene's objects; returns the MusicController (CoupleGame runs the same one).</summary>
         public static MusicController Build()
         {
-            GameObject mainCamera = Obj("Main Camera");
-            mainCamera.tag = "MainCamera";
-            Add<Camera>(mainCamera);
+            MainCamera();
 
             // NGUI's camera: the loading panel goes under its first child.
             GameObject uiCamera = Obj("UICamera", Obj("UI Root (2D)"));

@@ -23,9 +23,7 @@ namespace Player
             Add<AudioSource>(main);
             MainGameSceneController scene = Add<MainGameSceneController>(main);
 
-            GameObject mainCamera = Obj("Main Camera");
-            mainCamera.tag = "MainCamera";
-            Add<Camera>(mainCamera);
+            GameObject mainCamera = MainCamera();
             GameObject timeLine = Obj("MusicTimeLine", mainCamera);
             Add<AudioSource>(timeLine);
             MusicTimeLineController music = Add<MusicTimeLineController>(timeLine);

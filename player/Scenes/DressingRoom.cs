@@ -21,18 +21,10 @@ namespace Player
             return ctrl;
         }
 
-        static void MainCamera()
-        {
-            GameObject cam = Obj("Main Camera");
-            cam.tag = "MainCamera";
-            Add<Camera>(cam);
-            cam.transform.position = new Vector3(0f, 1f, 5f);
-        }
-
         [Scene("DressingRoomScene")]
         static void DressingRoomScene()
         {
-            MainCamera();
+            MainCamera().transform.position = new Vector3(0f, 1f, 5f);
             AvataBuildingCtrl ctrl = AvatarRig("AvataBuilding");
             ctrl.gameObject.tag = "MainScript";
             ctrl.dressingRoomCameraPos = new Vector3(0f, 1.2f, 3.5f);
@@ -52,7 +44,7 @@ namespace Player
         [Scene("sce_skycity")]
         static void SkyCity()
         {
-            MainCamera();
+            MainCamera().transform.position = new Vector3(0f, 1f, 5f);
             // "Avata" is the left side, any other name the right.
             foreach (string side in new[] { "Avata", "OtherAvata" })
             {

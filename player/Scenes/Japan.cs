@@ -14,10 +14,8 @@ namespace Player
             Add<Animation>(camPlay);
             Add<AnimationStartCamPlay>(camPlay);
             GameObject center = Obj("TownCenter");
-            GameObject cam = Obj("Main Camera");
-            cam.tag = "MainCamera";
+            GameObject cam = MainCamera();
             cam.transform.position = new Vector3(0f, 0f, 10f);
-            Add<Camera>(cam);
             Add<InputController>(cam);
             CameraMoveByFinger move = Add<CameraMoveByFinger>(cam);
             move.lookAtTarget = center.transform;

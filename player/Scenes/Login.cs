@@ -13,9 +13,7 @@ namespace Player
             GameObject rig = Obj("CameraRig");
             Add<Animation>(rig);
             Add<LoginAnimationSequenceManager>(rig);
-            GameObject cam = Obj("Main Camera", rig);
-            cam.tag = "MainCamera";
-            Add<Camera>(cam);
+            GameObject cam = MainCamera(rig);
             Add<AudioSource>(cam);
 
             // On Android the SceneLoader leaves LoginStage to the native app, which asks for it with loadScene.

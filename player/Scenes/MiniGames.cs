@@ -94,11 +94,9 @@ namespace Player
         static void SphereLink()
         {
             // The main camera looks along +z at the spheres' plane (z = 18); the UI's layer is not in its mask.
-            GameObject cameraGo = Obj("Main Camera");
-            cameraGo.tag = "MainCamera";
+            GameObject cameraGo = MainCamera();
             cameraGo.transform.position = new Vector3(0, -2, 0);
-            Camera camera = Add<Camera>(cameraGo);
-            camera.cullingMask = ~(1 << UILayer);
+            cameraGo.GetComponent<Camera>().cullingMask = ~(1 << UILayer);
             MainTriggerController game = Add<MainTriggerController>(cameraGo);
 
             GameObject ui = Obj("UI Root (2D)");

@@ -6,14 +6,11 @@ namespace Player
 {
     static class Rooms
     {
-        static GameObject MainCamera()
+        static void RoomCamera()
         {
-            GameObject cam = Obj("Main Camera");
-            cam.tag = "MainCamera";
+            GameObject cam = MainCamera();
             cam.transform.position = new Vector3(0f, 1f, 4f);
             cam.transform.eulerAngles = new Vector3(0f, 180f, 0f);
-            Add<Camera>(cam);
-            return cam;
         }
 
         /// <summary>Three characters under "Characters", each with a loading sprite.</summary>
@@ -47,7 +44,7 @@ namespace Player
         [Scene("TrainningRoom")]
         static void TrainningRoom()
         {
-            MainCamera();
+            RoomCamera();
             GameObject scripts = Obj("Scripts");
             scripts.tag = "MainScript";
             // The controller first: its Start hooks the stage's end before the SceneLoader's Start loads it
@@ -64,7 +61,7 @@ namespace Player
         [Scene("Studio")]
         static void Studio()
         {
-            MainCamera();
+            RoomCamera();
             GameObject scripts = Obj("Scripts");
             scripts.tag = "MainScript";
             StudioController studio = Add<StudioController>(scripts);

@@ -6,13 +6,6 @@ namespace Player
 {
     static class StageScenes
     {
-        static void MainCamera()
-        {
-            GameObject cam = Obj("Main Camera");
-            cam.tag = "MainCamera";
-            Add<Camera>(cam);
-        }
-
         [Scene("Screen")]
         static void Screen()
         {

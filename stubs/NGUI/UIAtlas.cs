@@ -9,7 +9,6 @@ public class UIAtlas : MonoBehaviour
 	{
 		public string name;
 		public Rect outer;
-		public Rect inner;
 	}
 
 	public List<Sprite> spriteList = new List<Sprite>();

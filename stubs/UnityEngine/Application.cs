@@ -30,7 +30,6 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get; internal set; }
 		public static int levelCount { get { return Engine.SceneNames.Count; } }
 
 		// The level is changed at the end of the frame (Engine.Step).
@@ -48,7 +47,6 @@ namespace UnityEngine
 		{
 			logHandler = null;
 			loadedLevelName = "";
-			loadedLevel = 0;
 			targetFrameRate = -1;
 		}
 	}

@@ -21,7 +21,7 @@ namespace UnityEngine
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static string pendingLevel;
-		static int pendingIndex, invokeSeq;
+		static int invokeSeq;
 		static AsyncOperation pendingOp;
 
 		internal class Invocation
@@ -137,7 +137,7 @@ namespace UnityEngine
 			if (b.enabledFlag) Wake(b); else Sleep(b);
 		}
 
-		static List<GameObject> Tree(GameObject g, List<GameObject> l = null)
+		internal static List<GameObject> Tree(GameObject g, List<GameObject> l = null)
 		{
 			l = l ?? new List<GameObject>();
 			l.Add(g);
@@ -225,20 +225,6 @@ namespace UnityEngine
 					if (!c.destroyed && type.IsInstanceOfType(c) && !c.go.IsAsset && c.go.activeInHierarchy) yield return c;
 		}
 
-		static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
-		internal static Type FindType(string name)
-		{
-			if (typeCache.TryGetValue(name, out Type t)) return t;
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] types;
-				try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
-				foreach (Type x in types)
-					if (x != null && (x.Name == name || x.FullName == name) && typeof(Component).IsAssignableFrom(x)) t = x;
-			}
-			return typeCache[name] = t;
-		}
-
 		// ---- calls by name ----
 
 		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
@@ -270,17 +256,19 @@ namespace UnityEngine
 			return null;
 		}
 
+		// The arguments for m: none, or the value (the parameter type's default when it is null).
+		static object[] Args(MethodInfo m, object value)
+		{
+			ParameterInfo[] ps = m.GetParameters();
+			if (ps.Length == 0) return null;
+			Type pt = ps[0].ParameterType;
+			return new[] { value ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) };
+		}
+
 		static object Run(Component c, MethodInfo m, object value)
 		{
-			var ps = m.GetParameters();
-			object[] args = null;
-			if (ps.Length == 1)
-			{
-				Type pt = ps[0].ParameterType;
-				args = new[] { value ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) };
-			}
 			object r = null;
-			try { r = m.Invoke(c, args); }
+			try { r = m.Invoke(c, Args(m, value)); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
 			if (r is IEnumerator e2 && c is MonoBehaviour mb) StartCoroutine(mb, e2, null);
 			return r;
@@ -322,9 +310,7 @@ namespace UnityEngine
 		{
 			MethodInfo m = Pick(mb.GetType(), name, value);
 			if (m == null) { Debug.LogError("Coroutine '" + name + "' couldn't be started!"); return null; }
-			ParameterInfo[] ps = m.GetParameters();
-			object[] args = ps.Length == 1 ? new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) } : null;
-			try { return m.Invoke(mb, args); }
+			try { return m.Invoke(mb, Args(m, value)); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
 		}
 
@@ -426,7 +412,6 @@ namespace UnityEngine
 			}
 			else if (name == null) name = index.ToString();
 			pendingLevel = name;
-			pendingIndex = index;
 			pendingOp = new AsyncOperation();
 			return pendingOp;
 		}
@@ -441,7 +426,6 @@ namespace UnityEngine
 			foreach (GameObject g in objects.ToArray())
 				if (!g.destroyed && ReferenceEquals(g.t.parentT, null) && !g.isPrefab && !g.keepOnLoad) DestroyNow(g);
 			Application.loadedLevelName = name;
-			Application.loadedLevel = pendingIndex;
 			BeginScene();
 			try { if (SceneBuilder != null) SceneBuilder(name); }
 			finally { EndScene(); }

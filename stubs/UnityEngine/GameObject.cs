@@ -84,12 +84,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className)
-		{
-			Type type = Engine.FindType(className);
-			if (type == null) { Debug.LogError("AddComponent: class '" + className + "' not found"); return null; }
-			return AddComponent(type);
-		}
 
 		public Component GetComponent(Type type)
 		{
@@ -151,14 +145,7 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
 		{
-			var l = new List<GameObject>();
-			Tree(this, l);
-			Engine.Deliver(l, methodName, value, options);
-		}
-		static void Tree(GameObject g, List<GameObject> l)
-		{
-			l.Add(g);
-			foreach (Transform c in g.t.children) Tree(c.go, l);
+			Engine.Deliver(Engine.Tree(this), methodName, value, options);
 		}
 
 		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }

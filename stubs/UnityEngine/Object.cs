@@ -39,7 +39,6 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			Engine.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -148,15 +147,15 @@ namespace UnityEngine
 
 		static bool IsSerialized(FieldInfo f)
 		{
-			if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
-			if (!f.IsPublic)
-			{
-				bool marked = false;
-				foreach (object a in f.GetCustomAttributes(true))
-					if (a.GetType().Name == "SerializeField" || a.GetType().Name == "SerializeFieldAttribute") marked = true;
-				if (!marked) return false;
-			}
+			if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
+			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) return false;
 			return IsSerializableType(f.FieldType);
+		}
+
+		// [Serializable], or a delegate type (as the obsolete Type.IsSerializable counts them).
+		static bool MarkedSerializable(Type t)
+		{
+			return t.IsDefined(typeof(SerializableAttribute), false) || typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static bool IsSerializableType(Type t)
@@ -164,9 +163,9 @@ namespace UnityEngine
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0]);
-			if (t.Assembly == engineAsm) return t.IsValueType || t.IsSerializable;
+			if (t.Assembly == engineAsm) return t.IsValueType || MarkedSerializable(t);
 			if (t.Assembly == typeof(object).Assembly || t.IsAbstract || t.IsInterface || t.IsGenericType) return false;
-			return t.IsSerializable;
+			return MarkedSerializable(t);
 		}
 
 		// A value of a serialized field: Unity never keeps nulls for strings, arrays, lists and serializable classes.

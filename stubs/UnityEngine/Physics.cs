@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: colliders, Rigidbody, Physics.Raycast (against the colliders' bounds) and Gizmos.
+// Stand-in for the Unity engine: colliders, Physics.Raycast (against the colliders' bounds) and Gizmos.
 namespace UnityEngine
 {
 	public class Collider : Component
@@ -32,25 +32,6 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 
 		public override Bounds bounds { get { return WorldBounds(center, size); } }
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-
-		public override Bounds bounds { get { return WorldBounds(center, Vector3.one * (radius * 2f)); } }
-	}
-
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-
-		public override Bounds bounds { get { return sharedMesh != null ? WorldBounds(sharedMesh.bounds.center, sharedMesh.bounds.size) : base.bounds; } }
-	}
-
-	public class Rigidbody : Component
-	{
 	}
 
 	public struct RaycastHit

@@ -19,9 +19,7 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v; return store.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { store[key] = value; }
-		public static bool HasKey(string key) { return store.ContainsKey(key); }
 		public static void DeleteKey(string key) { store.Remove(key); }
-		public static void DeleteAll() { store.Clear(); }
 	}
 
 	/// <summary>The screen size in pixels; the host may set it (default 960x640).</summary>

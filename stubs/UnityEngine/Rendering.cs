@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: renderers (Renderer, MeshRenderer, SkinnedMeshRenderer, LineRenderer), MeshFilter, CombineInstance, Light, TextMesh.
+// Stand-in for the Unity engine: renderers (Renderer, MeshRenderer, SkinnedMeshRenderer, LineRenderer), MeshFilter, CombineInstance, TextMesh.
 using System;
 using System.Collections.Generic;
 
@@ -98,10 +98,6 @@ namespace UnityEngine
 	{
 		public Mesh mesh;
 		public int subMeshIndex;
-	}
-
-	public class Light : Behaviour
-	{
 	}
 
 	public class TextMesh : Component

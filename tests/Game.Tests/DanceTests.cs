@@ -32,7 +32,7 @@ namespace Game.Tests
             Host.Send("MyUIKit.SetSongInfo(" + info + ")");
             Application.LoadLevel("Dance");
             TestHost.Frames(2, 0.1f);
-            return (MusicController)Object.FindObjectOfType(typeof(MusicController));
+            return TestHost.Find<MusicController>();
         }
 
         void Until(Func<bool> done, float dt, float seconds)
@@ -101,7 +101,7 @@ namespace Game.Tests
             mc.ShowScorePanel();
             Assert.Null(GameObject.Find("One shot audio"));
             Assert.Equal("end_win", mc.audioPool.lastOneShot.name);
-            UIScorePanel panel = (UIScorePanel)Object.FindObjectOfType(typeof(UIScorePanel));
+            UIScorePanel panel = TestHost.Find<UIScorePanel>();
             Assert.Equal(new[] { "800", "8", "0", "0", "0", "8" }, Array.ConvertAll(panel.technicLabels, l => l.text));
             Assert.Equal("GameScore_assess_S1@2x", panel.scoreLevelSprite.spriteName);
         }
@@ -194,7 +194,7 @@ namespace Game.Tests
         public void TeachModeRunsThroughItsStepsAndStartsTheSong()
         {
             MusicController mc = Load(Song + "#songDiff#1#TeachModel#true");
-            Until(() => Object.FindObjectOfType(typeof(TeachControl)) != null, 0.1f, 6f);
+            Until(() => TestHost.Find<TeachControl>() != null, 0.1f, 6f);
             Action click = () =>
             {
                 Input.SetMouse(new Vector3(480, 320, 0), true);
@@ -231,7 +231,7 @@ namespace Game.Tests
 
             List<string> steps = log.FindAll(l => l.StartsWith("set teach index:"));
             Assert.Equal("1 2 3 4 5 6 7 8 9 10 11 12 13 14 15 18 19", string.Join(" ", steps.ConvertAll(l => l.Substring(16))));
-            Assert.Null(Object.FindObjectOfType(typeof(TeachControl)));
+            Assert.Null(TestHost.Find<TeachControl>());
             Assert.NotNull(mc.scoreProcesser);
             Until(() => mc.audioSource.isPlaying, 0.1f, 15f);
         }
@@ -274,7 +274,7 @@ namespace Game.Tests
             GameObject go = template.DrawLine(slider.mHitObjectsValues, Vector3.zero);
             TestHost.Frames(12, 0.02f);
             Assert.Equal(points.Length, go.GetComponent<LineRenderer>().points.Length);
-            Assert.True(Vector3.Distance(points[points.Length - 1], go.transform.FindChild("endPoint").position) < 0.01f);
+            TestHost.Near(points[points.Length - 1], go.transform.FindChild("endPoint").position, 0.01f);
             Assert.DoesNotContain(log, l => l.Contains("Exception"));
         }
 

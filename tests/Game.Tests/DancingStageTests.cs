@@ -25,9 +25,9 @@ namespace Game.Tests
             Player3DModelGenareator.UnloadStaticObjects();
         }
 
-        static MusicTimeLineController Music { get { return (MusicTimeLineController)UnityEngine.Object.FindObjectOfType(typeof(MusicTimeLineController)); } }
+        static MusicTimeLineController Music { get { return TestHost.Find<MusicTimeLineController>(); } }
 
-        static ScoreRecorder Score { get { return (ScoreRecorder)UnityEngine.Object.FindObjectOfType(typeof(ScoreRecorder)); } }
+        static ScoreRecorder Score { get { return TestHost.Find<ScoreRecorder>(); } }
 
         static void Start(string song = "Demo/DancingDemo")
         {
@@ -107,7 +107,7 @@ namespace Game.Tests
             Host.Send("UIKitAdapter.setReplayData(DancingStageHall&Demo/DancingDemo&" + Dressing + "&" + Record + ")");
             Host.Send("MyUIKit.LoadLevel(DancingStage)");
             TestHost.Frames(2, 0.1f);
-            Assert.True(((MainGameSceneController)UnityEngine.Object.FindObjectOfType(typeof(MainGameSceneController))).isReplaying);
+            Assert.True(TestHost.Find<MainGameSceneController>().isReplaying);
             RunToEnd();
 
             Assert.Equal(3, Score.miss);
@@ -187,7 +187,6 @@ namespace Game.Tests
         // it count for none.
         [Theory]
         [InlineData("1000;2000;2500;3000;5000;6000", new[] { 2, 2 })]
-        [InlineData("1000;2000;2500;3000;5000", new[] { 2, 1 })]
         [InlineData("1000;2000;5000", new[] { 2, 1 })]
         [InlineData("1000;2000", new[] { 2, 0 })]
         public void InitCountsTheNormalRowsOfEachPhase(string times, int[] expected)

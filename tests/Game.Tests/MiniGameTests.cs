@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using com.welsadex.westar.game.model.unity;
 using Player;
 using UnityEngine;
@@ -32,13 +31,6 @@ namespace Game.Tests
             Assert.True(done(), "not reached in " + frames + " frames");
         }
 
-        static T Find<T>() where T : Object { return (T)Object.FindObjectOfType(typeof(T)); }
-
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-        }
-
         static void TouchAt(Vector2 position, TouchPhase phase)
         {
             Input.SetTouches(new Touch { position = position, phase = phase });
@@ -49,9 +41,8 @@ namespace Game.Tests
 
         static T Load<T>(string scene) where T : Object
         {
-            Application.LoadLevel(scene);
-            TestHost.Frames(2);
-            return Find<T>();
+            TestHost.Load(scene);
+            return TestHost.Find<T>();
         }
 
         // ---- piano ----
@@ -162,7 +153,7 @@ namespace Game.Tests
                 Host.Tap(answers[question] == 1 ? "YesButton" : "NoButton");
             }
             Until(() => UnityMsgReceiver.Calls.Contains("onMiniGameScore(onMiniGameScore, -1, 5)"));
-            Assert.Equal(answers.Count, Field<IList>(quiz, "questionLibNodeList").Count);
+            Assert.Equal(answers.Count, TestHost.Field<IList>(quiz, "questionLibNodeList").Count);
             Assert.Equal(3, Lives(quiz.lifeSprite));
             Assert.Equal("little game question_level5_hd", quiz.levelLabel.spriteName);
             Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
@@ -204,7 +195,7 @@ namespace Game.Tests
 
         // ---- sphere-link ----
 
-        static CEDataManager Data(MainTriggerController game) { return Field<CEDataManager>(game, "_dataManager"); }
+        static CEDataManager Data(MainTriggerController game) { return TestHost.Field<CEDataManager>(game, "_dataManager"); }
 
         static Vector2 OnScreen(GameObject sphere)
         {

@@ -1,6 +1,7 @@
 // Tests of the game's classes that the first commit used but did not hold (ObvobexBezierController, AI_RangeMarker, UIScorePanel, InfoValue), through their callers.
 using System;
 using System.Collections.Generic;
+using Player;
 using UnityEngine;
 using Xunit;
 
@@ -14,18 +15,6 @@ namespace Game.Tests
         public void Dispose()
         {
             statics.Dispose();
-        }
-
-        static void Near(Vector3 expected, Vector3 actual)
-        {
-            Assert.True(Vector3.Distance(expected, actual) < 1e-3f, "expected " + expected + ", got " + actual);
-        }
-
-        static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go;
         }
 
         // A drag note (DWMoveableNode) builds its Bezier path from the tune's points: the curve runs from
@@ -42,7 +31,7 @@ namespace Game.Tests
             GameObject stage = new GameObject("Stage");
             GameObject preview = new GameObject("Preview");
             preview.AddComponent<Animation>();
-            GameObject mainScript = Child(stage, "MainScript");
+            GameObject mainScript = Scenes.Obj("MainScript", stage);
             mainScript.tag = "MainScript";
             mainScript.AddComponent<AudioSource>();
             MainGameSceneController scene = mainScript.AddComponent<MainGameSceneController>();
@@ -52,13 +41,13 @@ namespace Game.Tests
             GameObject nodeGo = new GameObject("DragNode");
             DWMoveableNode node = nodeGo.AddComponent<DWMoveableNode>();
             node.uiCamera = cam;
-            node.frontPointSprite = Child(nodeGo, "front");
-            node.frontScalingSprite = Child(nodeGo, "frontScaling");
-            node.endPointSprite = Child(nodeGo, "end");
-            node.endScalingSprite = Child(nodeGo, "endScaling");
-            node.revertSprite = Child(nodeGo, "revert");
-            node.movingSprite = Child(nodeGo, "moving");
-            node.tweenScale = Child(node.movingSprite, "hold").AddComponent<TweenScale>();
+            node.frontPointSprite = Scenes.Obj("front", nodeGo);
+            node.frontScalingSprite = Scenes.Obj("frontScaling", nodeGo);
+            node.endPointSprite = Scenes.Obj("end", nodeGo);
+            node.endScalingSprite = Scenes.Obj("endScaling", nodeGo);
+            node.revertSprite = Scenes.Obj("revert", nodeGo);
+            node.movingSprite = Scenes.Obj("moving", nodeGo);
+            node.tweenScale = Scenes.Obj("hold", node.movingSprite).AddComponent<TweenScale>();
             Engine.EndScene();
             scene.enabled = false;
 
@@ -76,19 +65,19 @@ namespace Game.Tests
 
             Vector3[] way = nodeGo.GetComponent<ObvobexBezierController>().wayPoints;
             Assert.Equal(400, way.Length);
-            Near(p[0], way[0]);
-            Near(p[2], way[399]);
+            TestHost.Near(p[0], way[0]);
+            TestHost.Near(p[2], way[399]);
             // A quadratic Bezier at t = 133/399 = 1/3.
             float t = 1f / 3f;
-            Near(p[0] * ((1 - t) * (1 - t)) + p[1] * (2 * t * (1 - t)) + p[2] * (t * t), way[133]);
+            TestHost.Near(p[0] * ((1 - t) * (1 - t)) + p[1] * (2 * t * (1 - t)) + p[2] * (t * t), way[133]);
 
             Vector3[] line = nodeGo.GetComponent<LineRenderer>().points;
             Assert.Equal(400, line.Length);
-            Near(way[200], line[200]);
+            TestHost.Near(way[200], line[200]);
 
-            Near(p[0], node.frontPointSprite.transform.position);
-            Near(p[2], node.endPointSprite.transform.position);
-            Near(p[0], node.movingSprite.transform.position);
+            TestHost.Near(p[0], node.frontPointSprite.transform.position);
+            TestHost.Near(p[2], node.endPointSprite.transform.position);
+            TestHost.Near(p[0], node.movingSprite.transform.position);
 
             // After the approach beat the sprite travels the curve: halfway through the leg it is on it.
             TestHost.Frames(45);
@@ -146,7 +135,7 @@ namespace Game.Tests
             camGo.tag = "MainCamera";
             camGo.AddComponent<Camera>();
             GameObject uiRoot = new GameObject("UI Root");
-            GameObject mcGo = Child(uiRoot, "MusicController");
+            GameObject mcGo = Scenes.Obj("MusicController", uiRoot);
             mcGo.AddComponent<AudioSource>();
             MusicController mc = mcGo.AddComponent<MusicController>();
             Engine.EndScene();
@@ -163,11 +152,11 @@ namespace Game.Tests
             mc.scoreProcesser.ClickMissCount.SafeValue = 3;
             mc.scoreProcesser.maxCombos.SafeValue = 25;
             mc.allPlayersBase = new GameObject[3];
-            mc.audioPool = Child(mcGo, "AudioPool").AddComponent<AudioSource>();
+            mc.audioPool = Scenes.Obj("AudioPool", mcGo).AddComponent<AudioSource>();
 
             mc.ShowScorePanel();
 
-            UIScorePanel panel = (UIScorePanel)UnityEngine.Object.FindObjectOfType(typeof(UIScorePanel));
+            UIScorePanel panel = TestHost.Find<UIScorePanel>();
             Assert.Equal("2500", panel.technicLabels[0].text);
             Assert.Equal("40", panel.technicLabels[2].text);
             Assert.Equal("3", panel.technicLabels[4].text);
@@ -184,7 +173,7 @@ namespace Game.Tests
 
             // The board scales in.
             TestHost.Frames(10);
-            Near(Vector3.one, panel.transform.FindChild("Board").localScale);
+            TestHost.Near(Vector3.one, panel.transform.FindChild("Board").localScale);
         }
 
         // The pose screen after the results (MusicController.HideScorePanel, reached from the share
@@ -207,7 +196,7 @@ namespace Game.Tests
                 dancers[i] = new GameObject("Dancer" + i);
                 dancers[i].AddComponent<Animation>();
             }
-            Transform chest = Child(Child(Child(dancers[1], "Root_M"), "BackA_M"), "Chest_M").transform;
+            Transform chest = Scenes.Obj("Chest_M", Scenes.Obj("BackA_M", Scenes.Obj("Root_M", dancers[1]))).transform;
             chest.localPosition = new Vector3(0, 1.2f, 0);
             mc.allPlayersBase = dancers;
 
@@ -217,7 +206,7 @@ namespace Game.Tests
             CameraMoveByFinger finger = camGo.GetComponent<CameraMoveByFinger>();
             Assert.Same(chest, finger.lookAtTarget);
             Assert.Equal(7f, finger.maxPositionZ);
-            Near((chest.position - camGo.transform.position).normalized, camGo.transform.forward);
+            TestHost.Near((chest.position - camGo.transform.position).normalized, camGo.transform.forward);
         }
 
         // TDebug's value-info window lists a watched value once.
@@ -227,8 +216,7 @@ namespace Game.Tests
             object watched = new System.Text.StringBuilder("42");
             TDebug.Msg.AddInfo(watched, "answer");
             TDebug.Msg.AddInfo(watched, "answer");
-            System.Collections.ArrayList infos = (System.Collections.ArrayList)typeof(TDebug)
-                .GetField("infos", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TDebug.Msg);
+            System.Collections.ArrayList infos = TestHost.Field<System.Collections.ArrayList>(TDebug.Msg, "infos");
             Assert.Single(infos);
             Assert.Equal("answer", ((InfoValue)infos[0]).name);
             Assert.Same(watched, ((InfoValue)infos[0]).Get());

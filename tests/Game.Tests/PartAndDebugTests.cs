@@ -1,6 +1,7 @@
 // Tests of the 002_part assets (clouds and wind, AI range zones, curves, the gizmo helpers) and of the debug tools (Cheat, TDebug, DanceTest), through their own code.
 using System;
 using System.Collections.Generic;
+using Player;
 using UnityEngine;
 using Xunit;
 
@@ -31,15 +32,9 @@ namespace Game.Tests
             Event.current = new Event();
         }
 
-        static void Near(Vector3 expected, Vector3 actual, float within = 1e-3f)
-        {
-            Assert.True(Vector3.Distance(expected, actual) < within, "expected " + expected + ", got " + actual);
-        }
-
         static GameObject Child(GameObject parent, string name, Vector3 position = default(Vector3))
         {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
+            GameObject go = Scenes.Obj(name, parent);
             go.transform.position = position;
             return go;
         }
@@ -77,18 +72,18 @@ namespace Game.Tests
             Assert.Same(aheadRenderer.sharedMaterial, behind.GetComponent<ParticleRenderer>().sharedMaterial);
 
             TestHost.Frames(1, 0.1f);
-            Near(new Vector3(9.8f, 0, 0), ahead.transform.position);
-            Near(new Vector3(-11.7f, 0, 0), behind.transform.position);
-            Near(new Vector3(0, 5, 0), still.transform.position);
+            TestHost.Near(new Vector3(9.8f, 0, 0), ahead.transform.position);
+            TestHost.Near(new Vector3(-11.7f, 0, 0), behind.transform.position);
+            TestHost.Near(new Vector3(0, 5, 0), still.transform.position);
 
             TestHost.Frames(1, 0.1f);
-            Near(new Vector3(10.1f - 20f, 0, 0), ahead.transform.position);
-            Near(new Vector3(-11.4f, 0, 0), behind.transform.position);
+            TestHost.Near(new Vector3(10.1f - 20f, 0, 0), ahead.transform.position);
+            TestHost.Near(new Vector3(-11.4f, 0, 0), behind.transform.position);
 
             // The wind turned to -z: clouds follow it; none wraps, as none is ahead of the volume on +x.
             volume.windController.transform.rotation = Quaternion.Euler(0, 180, 0);
             TestHost.Frames(1, 0.5f);
-            Near(new Vector3(-9.9f, 0, -1.5f), ahead.transform.position);
+            TestHost.Near(new Vector3(-9.9f, 0, -1.5f), ahead.transform.position);
 
             volume.SetCloudsColor(Color.yellow);
             Assert.Equal(Color.yellow, volume.cloudsMaterials[0].GetColor("_TintColor"));
@@ -117,7 +112,7 @@ namespace Game.Tests
             Engine.EndScene();
             Assert.True(volume.windController == null);
             TestHost.Frames(3, 0.1f);
-            Near(new Vector3(0, 0, 3), cloud.transform.position);
+            TestHost.Near(new Vector3(0, 0, 3), cloud.transform.position);
         }
 
         // Two zones made by CreateMarker: a ring of radius 1 all round, and one of radius 2 narrowed to 90
@@ -180,9 +175,9 @@ namespace Game.Tests
 
             Assert.Equal(3, curve.GetCurveControlPointsCount());
             Assert.Equal(100, curve.GetCurveSmoothPointsCount());
-            Near(Vector3.zero, curve.curvePoints[0]);
-            Near(new Vector3(10f * 33 / 99, 0, 0), curve.curvePoints[33]);
-            Near(new Vector3(10, 0, 0), curve.curvePoints[99]);
+            TestHost.Near(Vector3.zero, curve.curvePoints[0]);
+            TestHost.Near(new Vector3(10f * 33 / 99, 0, 0), curve.curvePoints[33]);
+            TestHost.Near(new Vector3(10, 0, 0), curve.curvePoints[99]);
             Assert.Equal(10f, curve.GetCurveLength(true), 3);
             Assert.Equal(10f, curve.GetCurveLength(false), 3);
 
@@ -195,8 +190,8 @@ namespace Game.Tests
             Assert.Equal(12, curve.GetNearestCurveSmoothPoint(0.125f));
 
             curve.InvertCurve();
-            Near(new Vector3(10, 0, 0), curve.curvePoints[0]);
-            Near(Vector3.zero, curve.curvePoints[99]);
+            TestHost.Near(new Vector3(10, 0, 0), curve.curvePoints[0]);
+            TestHost.Near(Vector3.zero, curve.curvePoints[99]);
 
             // A removed point goes at the end of the frame (out-of-range indices are ignored); without the
             // middle point the line runs straight from end to end.
@@ -243,26 +238,26 @@ namespace Game.Tests
             Assert.Equal(300, test.root.GetComponent<LineRenderer>().points.Length);
             Vector3 first = bezier.wayPoints[0], last = bezier.wayPoints[299];
             Assert.True(last.x - first.x > 0.1f, "the path runs to the right: " + first + " " + last);
-            Near(first, test.cube.transform.position);
+            TestHost.Near(first, test.cube.transform.position);
             List<Vector3> planes = new List<Vector3>();
             foreach (Transform child in test.root.transform)
                 if (child.name.StartsWith("EndingPlane"))
                 {
                     planes.Add(child.position);
-                    Near(new Vector3(2, 2, 2), child.localScale);
+                    TestHost.Near(new Vector3(2, 2, 2), child.localScale);
                 }
             Assert.Equal(2, planes.Count);
-            Near(first, planes[0]);
-            Near(last, planes[1]);
+            TestHost.Near(first, planes[0]);
+            TestHost.Near(last, planes[1]);
 
             // 5 s a leg.
             TestHost.Frames(40, 0.125f);
-            Near(last, test.cube.transform.position);
+            TestHost.Near(last, test.cube.transform.position);
             Assert.Single(log.FindAll(l => l == "oncomplete"));
             TestHost.Frames(40, 0.125f);
             Assert.Equal(2, log.FindAll(l => l == "oncomplete").Count);
             Assert.Null(test.cube.GetComponent<iTween>());
-            Near(first, test.cube.transform.position);
+            TestHost.Near(first, test.cube.transform.position);
             Assert.DoesNotContain(log, l => l.StartsWith("Error"));
         }
 
@@ -282,21 +277,21 @@ namespace Game.Tests
             curve.AddKeyToEndAndRecalculate(new Vector3(5, 6, 3));
             Assert.Equal(new[] { 0f, 1f / 3f, 1f }, Array.ConvertAll(curve.curveX.keys, k => k.time));
             Assert.Equal(new[] { 2f, 2f, 6f }, Array.ConvertAll(curve.curveY.keys, k => k.value));
-            Near(new Vector3(1, 2, 3), curve.curvePoints[0]);
+            TestHost.Near(new Vector3(1, 2, 3), curve.curvePoints[0]);
 
             CurveIIIPoint[] handles = new CurveIIIPoint[3];
             for (int i = 0; i < 3; i++)
                 handles[i] = Child(go, "Point" + i, new Vector3(9, 9, 9)).AddComponent<CurveIIIPoint>();
             curve.SmoothCurve();
-            Near(new Vector3(1, 2, 3), handles[0].transform.position);
-            Near(new Vector3(5, 2, 3), handles[1].transform.position);
-            Near(new Vector3(5, 6, 3), handles[2].transform.position);
+            TestHost.Near(new Vector3(1, 2, 3), handles[0].transform.position);
+            TestHost.Near(new Vector3(5, 2, 3), handles[1].transform.position);
+            TestHost.Near(new Vector3(5, 6, 3), handles[2].transform.position);
 
             handles[1].transform.position = new Vector3(4, 0, 3);
             handles[1].SendMessage("OnDrawGizmosSelected");
             Assert.Equal(4f, curve.curveX[1].value);
             Assert.Equal(0f, curve.curveY[1].value);
-            Near(new Vector3(4, 0, 3), handles[1].transform.position);
+            TestHost.Near(new Vector3(4, 0, 3), handles[1].transform.position);
         }
 
         // ObvobexInterpolator puts itself into its target's field at Awake, and plays its curve (0 to 10
@@ -471,7 +466,7 @@ namespace Game.Tests
             TestHost.Frames(2);
             if (platform == RuntimePlatform.Android)
             {
-                Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TDebug)));
+                Assert.Null(TestHost.Find<TDebug>());
                 return;
             }
             Assert.Equal(new[] { "show debug build Msg!" }, GUI.texts);
@@ -510,7 +505,7 @@ namespace Game.Tests
             Application.LoadLevel("Dance");
             TestHost.Frames(1);
             Assert.True(DanceTest.isActive);
-            DanceTest test = (DanceTest)UnityEngine.Object.FindObjectOfType(typeof(DanceTest));
+            DanceTest test = TestHost.Find<DanceTest>();
             Assert.Equal("normal", test.popupListDiff.selection);
             Assert.Equal("dance", test.popupListAttr.selection);
             Assert.Equal(LoadManager.songName, test.popupListSong.selection);
@@ -539,7 +534,7 @@ namespace Game.Tests
 
             Player.Host.Tap("SwitchSong");
             TestHost.Frames(1);
-            test = (DanceTest)UnityEngine.Object.FindObjectOfType(typeof(DanceTest));
+            test = TestHost.Find<DanceTest>();
             Assert.Equal("easy", test.popupListDiff.selection);
             Assert.Equal("show", test.popupListAttr.selection);
             Assert.False(test.checkBox.startsChecked);

@@ -27,30 +27,16 @@ namespace Game.Tests
 
         static List<string> Calls { get { return UnityMsgReceiver.Calls; } }
 
-        /// <summary>Builds the scene (Awake) and runs its first frame (Start).</summary>
-        static void Load(string scene)
-        {
-            Application.LoadLevel(scene);
-            TestHost.Frames(2);
-        }
-
-        static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
-
         static void Touch(float x, float y, TouchPhase phase, float dx = 0f, float dy = 0f)
         {
             Input.SetTouches(new Touch { position = new Vector2(x, y), deltaPosition = new Vector2(dx, dy), phase = phase });
             TestHost.Frames(1);
         }
 
-        static void AssertNear(Vector3 expected, Vector3 actual)
-        {
-            Assert.True((expected - actual).magnitude < 0.01f, "expected " + expected + ", got " + actual);
-        }
-
         [Fact]
         public void LoginStartTapPlaysTheStartSequenceOpensTheStageAndAsksTheAppForItsLoginUI()
         {
-            Load("LoginStage");
+            TestHost.Load("LoginStage");
             Assert.Equal("broadcastUnityMsg(loadingDone, FirstBlood)", Calls[0]);
             Assert.Null(GameObject.Find("Stage"));
             Animation rig = GameObject.Find("CameraRig").animation;
@@ -76,7 +62,7 @@ namespace Game.Tests
             Assert.DoesNotContain("broadcastUnityMsg(showLoginUI)", Calls);
             TestHost.Frames(25, 0.1f);
             Assert.Contains("broadcastUnityMsg(showLoginUI)", Calls);
-            Assert.Same(Find<LoginSceneController>().backgroundClip, Camera.main.audio.clip);
+            Assert.Same(TestHost.Find<LoginSceneController>().backgroundClip, Camera.main.audio.clip);
         }
 
         [Fact]
@@ -86,8 +72,8 @@ namespace Game.Tests
             TestHost.Frames(10);
             Assert.Equal("DressingRoomScene", Application.loadedLevelName);
             Assert.Contains("broadcastUnityMsg(onLoadStageFinished, DressingRoomScene)", Calls);
-            AvataBuildingCtrl ctrl = Find<AvataBuildingCtrl>();
-            AssertNear(ctrl.dressingRoomCameraPos, Camera.main.transform.position);
+            AvataBuildingCtrl ctrl = TestHost.Find<AvataBuildingCtrl>();
+            TestHost.Near(ctrl.dressingRoomCameraPos, Camera.main.transform.position, 0.01f);
             Assert.Null(SceneManager.getInstance().envName);
 
             Host.Send("AvataBuilding.initAvatar(" + Man + ")");
@@ -103,7 +89,7 @@ namespace Game.Tests
             Assert.Null(boy.transform.Find("Root_M/BackA_M/Chest_M").GetComponentInChildren<MeshRenderer>());
 
             Host.Send("AvataBuilding.setbkgColor(2)");
-            Assert.Equal(Find<DressingRoomBkgCtrl>().loverColor, Find<DressingRoomBkgCtrl>().bkgSprite.color);
+            Assert.Equal(TestHost.Find<DressingRoomBkgCtrl>().loverColor, TestHost.Find<DressingRoomBkgCtrl>().bkgSprite.color);
             Host.Send("AvataBuilding.rotateAvatar(300)");
             Assert.Equal(360f - 2f * Mathf.Rad2Deg, ctrl.rotateNode.transform.localEulerAngles.y, 2);
 
@@ -117,7 +103,7 @@ namespace Game.Tests
         [Fact]
         public void ACityTapTellsTheAppTheBuildingTheWorkBarFillsAndADragMovesTheCameraWithinItsLimits()
         {
-            Load("sce_japan");
+            TestHost.Load("sce_japan");
             Assert.Contains("broadcastUnityMsg(loadingDone, sce_japan)", Calls);
             Assert.Contains(Calls, c => c.StartsWith("onChangedPopArrowPoint(onChangedPopArrowPoint, 2, "));
             GameObject highlight = GameObject.Find("Building1").transform.Find("Highlight").gameObject;
@@ -153,7 +139,7 @@ namespace Game.Tests
         [Fact]
         public void TheTrainingRoomShowsTheSelectedCharacterAndReturnsToAll()
         {
-            Load("TrainningRoom");
+            TestHost.Load("TrainningRoom");
             Assert.Contains("broadcastUnityMsg(onLoadStageFinished, TrainningRoom)", Calls);
             Assert.Null(GameObject.Find("Button0"));
             Host.Send("Scripts.SetupCharacter(0man|" + Man + ")");
@@ -161,7 +147,7 @@ namespace Game.Tests
             Host.Send("Scripts.SetupCharacter(2woman|" + Woman + ")");
             TestHost.Frames(3);
             Assert.NotNull(GameObject.Find("Button2"));
-            TrainningRoomController room = Find<TrainningRoomController>();
+            TrainningRoomController room = TestHost.Find<TrainningRoomController>();
             Assert.Equal("woman", room.playerGenerators[2].Character.name);
 
             // A button press is the editor's way; on Android the app sends the index.
@@ -173,11 +159,11 @@ namespace Game.Tests
             Assert.False(room.playerGenerators[0].Character.active);
             Assert.True(room.playerGenerators[1].hideOnLoad);
             TestHost.Frames(15, 0.1f);
-            AssertNear(new Vector3(0.06f, 1f, -0.6f), Camera.main.transform.position);
+            TestHost.Near(new Vector3(0.06f, 1f, -0.6f), Camera.main.transform.position, 0.01f);
 
             Host.Send("Scripts.returnPlayers()");
             TestHost.Frames(15, 0.1f);
-            AssertNear(new Vector3(0f, 1f, 4f), Camera.main.transform.position);
+            TestHost.Near(new Vector3(0f, 1f, 4f), Camera.main.transform.position, 0.01f);
             Assert.True(room.playerGenerators[0].Character.active);
             Assert.False(room.playerGenerators[1].hideOnLoad);
         }
@@ -185,17 +171,17 @@ namespace Game.Tests
         [Fact]
         public void TheStudioCameraFollowsTheDragAPartyPlaysTenSecondsEachTimeAndACardSlidesToTheMiddle()
         {
-            Load("Studio");
+            TestHost.Load("Studio");
             Assert.Contains("broadcastUnityMsg(onLoadStageFinished, Studio)", Calls);
             Transform cam = Camera.main.transform;
             Touch(480, 320, TouchPhase.Began);
             Touch(580, 420, TouchPhase.Moved, 100f, 100f);
-            AssertNear(new Vector3(1f, 1f, 5f), cam.localPosition);
+            TestHost.Near(new Vector3(1f, 1f, 5f), cam.localPosition, 0.01f);
             Touch(980, 920, TouchPhase.Moved, 400f, 500f);
-            AssertNear(new Vector3(2f, 1f, 6f), cam.localPosition);
+            TestHost.Near(new Vector3(2f, 1f, 6f), cam.localPosition, 0.01f);
             Input.SetTouches();
 
-            GameObject party = Find<StudioController>().partyParticle;
+            GameObject party = TestHost.Find<StudioController>().partyParticle;
             Host.Send("UIKitAdapter.StartPartying()");
             TestHost.Frames(105, 0.1f);
             Assert.False(party.active);
@@ -203,24 +189,24 @@ namespace Game.Tests
             TestHost.Frames(50, 0.1f);
             Assert.True(party.active);
 
-            WorkingStudioController working = Find<WorkingStudioController>();
+            WorkingStudioController working = TestHost.Find<WorkingStudioController>();
             Assert.Equal("woman", working.playerGenerators[0].Character.name);
             Host.Tap("Button1");
             TestHost.Frames(10, 0.1f);
             Assert.False(GameObject.Find("UI Root").transform.Find("Card0").gameObject.active);
-            AssertNear(new Vector3(-200f, 61f, 0f), GameObject.Find("Card1").transform.localPosition);
+            TestHost.Near(new Vector3(-200f, 61f, 0f), GameObject.Find("Card1").transform.localPosition, 0.01f);
             Assert.True(working.npcPropertiesPanel.enabled);
             Host.Tap("ButtonReturn");
             TestHost.Frames(10, 0.1f);
             Assert.True(GameObject.Find("Card0").active);
-            AssertNear(new Vector3(0f, -200f, 0f), GameObject.Find("Card1").transform.localPosition);
+            TestHost.Near(new Vector3(0f, -200f, 0f), GameObject.Find("Card1").transform.localPosition, 0.01f);
             Assert.False(working.npcPropertiesPanel.enabled);
         }
 
         [Fact]
         public void ThePoseShowcaseShowsTheMiddleDancerChangesPoseAndStageAndTheCameraOrbitsIt()
         {
-            Load("Screen");
+            TestHost.Load("Screen");
             TestHost.Frames(30);
             Assert.Contains("broadcastUnityMsg(loadingDone, Screen)", Calls);
             GameObject dancer = GameObject.Find("PlayerBase1");
@@ -252,7 +238,7 @@ namespace Game.Tests
             const string config = "animationskeleton_dance03_feng_chr01_2-55|woman|20010_woman_hair-0|20011_woman_coatpant-0|20012_woman_shoes-0|30001_woman_face-0|50001_wing_chest_m;"
                 + "animationskeleton_dance03_feng_chr02_2-55|man|20013_man_hair|20014_man_coatpantshoes|30022_man_face|50001_wing_chest_m;"
                 + "animationskeleton_dance03_feng_chr03_2-55|man|20007_man_hair-0|20008_man_coat|20009_man_pantshoes|30004_man_face-0|50003_mask_head_m";
-            Load("MainGameScene");
+            TestHost.Load("MainGameScene");
             GameObject climax = GameObject.FindWithTag("FX_Climax");
             GameObject normal = GameObject.FindWithTag("FX_Normal");
             Assert.Equal("PreviewCamera", Camera.main.transform.parent.name);
@@ -261,7 +247,7 @@ namespace Game.Tests
             Host.Send("Scripts.GenerateCharacters(" + config + ")");
             TestHost.Frames(3);
             Assert.Contains("broadcastUnityMsg(onLoadCharacterFinished)", Calls);
-            MainGameController game = Find<MainGameController>();
+            MainGameController game = TestHost.Find<MainGameController>();
             Assert.True(game.previewCameraGameObject.animation.isPlaying);
             Assert.False(game.avatarCharaceterGenerator.Character.active);
 
@@ -302,7 +288,7 @@ namespace Game.Tests
 
             Host.Send("CheckUpdate.SetLabelTipText(Checking)");
             Host.Send("CheckUpdate.SetProgressBarValue(0.45)");
-            CheckUpdate check = Find<CheckUpdate>();
+            CheckUpdate check = TestHost.Find<CheckUpdate>();
             Assert.Equal("Checking", check.objectLabelTip.GetComponent<UILabel>().text);
             Assert.Equal(0.45f, check.objectProgressBar.GetComponent<UISlider>().sliderValue);
             Host.Send("CheckUpdate.SetHideProgressBar()");
@@ -388,10 +374,10 @@ namespace Game.Tests
         [InlineData("2_6|1_7_0|1_6", "L,H,L")]
         public void UpdateBuildingStateSetsTheNamedBuildingsTagAndSkipsAHiddenOne(string messages, string expected)
         {
-            Load("sce_japan");
+            TestHost.Load("sce_japan");
             foreach (string m in messages.Split('|'))
                 Host.Send("Scripts.UpdateBuildingState(" + m + ")");
-            ClickableBuilding[] buildings = Find<JapanSceneController>().buildings;
+            ClickableBuilding[] buildings = TestHost.Find<JapanSceneController>().buildings;
             Assert.Equal(expected, string.Join(",", Array.ConvertAll(buildings, b => State(b.buildingTag))));
         }
 
@@ -406,10 +392,10 @@ namespace Game.Tests
         [InlineData("dog|10087_man_hair-0", "-,-")]
         public void AnAvatarStringDressesTheSlotsItNames(string avatar, string expected)
         {
-            Load("DressingRoomScene");
+            TestHost.Load("DressingRoomScene");
             Host.Send("AvataBuilding.initAvatar(" + avatar + ")");
             TestHost.Frames(3);
-            AvataBuildingCtrl ctrl = Find<AvataBuildingCtrl>();
+            AvataBuildingCtrl ctrl = TestHost.Find<AvataBuildingCtrl>();
             Func<GameObject, string> slot = go => go.GetComponent<Player3DModelGenareator>().Character == null ? "-" : go.GetComponent<Player3DModelGenareator>().Character.name;
             Assert.Equal(expected, slot(ctrl.DefaultBoy) + "," + slot(ctrl.DefaultGirl));
         }

@@ -56,7 +56,7 @@ namespace Game.Tests
             Assert.Equal("LoadingScene", Engine.SceneNames[1]);
             Assert.Equal(new[] { "LoadingScene" }, built);
             Assert.Equal("night", SceneManager.getInstance().envName);
-            LoadingSceneController loading = (LoadingSceneController)UnityEngine.Object.FindObjectOfType(typeof(LoadingSceneController));
+            LoadingSceneController loading = TestHost.Find<LoadingSceneController>();
             Assert.Equal(1f, loading.loadingProgressSlider.sliderValue);
             Assert.Equal("100", loading.progressLabel.text);
             TestHost.Frames(5);

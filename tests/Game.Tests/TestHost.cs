@@ -1,4 +1,4 @@
-// Shared by the tests: the engine stand-in is static, so test classes run one at a time; helpers to start the app, step frames and keep statics.
+// Shared by the tests: the engine stand-in is static, so test classes run one at a time; helpers to start the app, load a scene, step frames, find objects, compare positions and keep statics.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -24,6 +24,26 @@ namespace Game.Tests
         {
             for (int i = 0; i < count; i++)
                 Engine.Step(dt);
+        }
+
+        /// <summary>Builds the scene (Awake) and runs its first frame (Start).</summary>
+        public static void Load(string scene)
+        {
+            Application.LoadLevel(scene);
+            Frames(2);
+        }
+
+        public static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
+
+        /// <summary>The value of an instance field, public or not, declared on the object's own class.</summary>
+        public static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+        }
+
+        public static void Near(Vector3 expected, Vector3 actual, float within = 1e-3f)
+        {
+            Assert.True(Vector3.Distance(expected, actual) < within, "expected " + expected + ", got " + actual);
         }
 
         /// <summary>Keeps the static fields of the given classes (arrays copied) and puts them back on Dispose.</summary>
