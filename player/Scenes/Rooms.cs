@@ -47,10 +47,8 @@ namespace Player
             RoomCamera();
             GameObject scripts = Obj("Scripts");
             scripts.tag = "MainScript";
-            // The controller first: its Start hooks the stage's end before the SceneLoader's Start loads it
-            // (the stand-in's WWW is done at once, Unity's a frame later).
-            TrainningRoomController room = Add<TrainningRoomController>(scripts);
             Add<SceneLoader>(scripts).SceneName = "TrainningRoom";
+            TrainningRoomController room = Add<TrainningRoomController>(scripts);
             room.playerGenerators = Characters();
             GameObject ui = Obj("UI Root");
             room.selectionButtons = Buttons(ui);
@@ -64,8 +62,8 @@ namespace Player
             RoomCamera();
             GameObject scripts = Obj("Scripts");
             scripts.tag = "MainScript";
-            StudioController studio = Add<StudioController>(scripts);
             Add<SceneLoader>(scripts).SceneName = "Studio";
+            StudioController studio = Add<StudioController>(scripts);
             studio.maxOffsetX = 2f;
             studio.minOffsetX = -2f;
             studio.maxOffsetZ = 6f;

@@ -1,14 +1,15 @@
-// Stand-in for the Unity engine: WWW, which reads local files at once (file://, plain paths, jar:file://...!/assets/x); there is no network.
+// Stand-in for the Unity engine: WWW, which reads local files (file://, plain paths, jar:file://...!/assets/x) and is done from the next frame on; there is no network.
 using System;
 using System.IO;
 using System.Text;
 
 namespace UnityEngine
 {
-	/// <summary>Done as soon as it is made: a coroutine that yields it resumes on the next frame.</summary>
+	/// <summary>Reads the file when it is made, but as in Unity is not done on the frame it is made: isDone from the next frame on.</summary>
 	public class WWW
 	{
 		readonly string file;
+		readonly int madeFrame = Time.frameCount;
 		byte[] data;
 		AssetBundle bundle;
 		bool bundleRead;
@@ -42,8 +43,8 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
+		public bool isDone { get { return Time.frameCount > madeFrame; } }
+		public float progress { get { return isDone ? 1f : 0f; } }
 		public ThreadPriority threadPriority { get; set; }
 
 		public byte[] bytes { get { return data ?? new byte[0]; } }

@@ -184,7 +184,8 @@ namespace Game.Tests
             Assert.True(GameObject.Find("Continue").collider.enabled);
 
             Host.Tap("Continue");
-            TestHost.Frames(15, 0.05f);
+            // The panel hides in two 0.3 s real-time tweens (13 or 14 frames of 0.05 s, as the float real time rounds), then the song plays on.
+            TestHost.Frames(20, 0.05f);
             Assert.Equal(1f, Time.timeScale);
             Assert.True(mc.audioSource.isPlaying && mc.audioSource.time > at);
             Assert.Contains("broadcastUnityMsg(GetAudioPermissions)", UnityMsgReceiver.Calls);

@@ -47,7 +47,8 @@ namespace Game.Tests
             Host.Send("LoginScene.onUserClickStart()");
             Assert.DoesNotContain("user touched", log);
             Host.Send("SceneLoader.loadScene(LoginStage)");
-            TestHost.Frames(1);
+            // A WWW is done on the frame after it is made: the stage's database, then its objects.
+            TestHost.Frames(2);
             Assert.Equal("broadcastUnityMsg(loadingDone, LoginStage)", Calls[Calls.Count - 1]);
             GameObject stars = GameObject.Find("Stage").transform.Find("Stars").gameObject;
             Assert.False(stars.active);
@@ -104,6 +105,7 @@ namespace Game.Tests
         public void ACityTapTellsTheAppTheBuildingTheWorkBarFillsAndADragMovesTheCameraWithinItsLimits()
         {
             TestHost.Load("sce_japan");
+            TestHost.Frames(2);
             Assert.Contains("broadcastUnityMsg(loadingDone, sce_japan)", Calls);
             Assert.Contains(Calls, c => c.StartsWith("onChangedPopArrowPoint(onChangedPopArrowPoint, 2, "));
             GameObject highlight = GameObject.Find("Building1").transform.Find("Highlight").gameObject;
@@ -140,6 +142,7 @@ namespace Game.Tests
         public void TheTrainingRoomShowsTheSelectedCharacterAndReturnsToAll()
         {
             TestHost.Load("TrainningRoom");
+            TestHost.Frames(2);
             Assert.Contains("broadcastUnityMsg(onLoadStageFinished, TrainningRoom)", Calls);
             Assert.Null(GameObject.Find("Button0"));
             Host.Send("Scripts.SetupCharacter(0man|" + Man + ")");
@@ -172,6 +175,7 @@ namespace Game.Tests
         public void TheStudioCameraFollowsTheDragAPartyPlaysTenSecondsEachTimeAndACardSlidesToTheMiddle()
         {
             TestHost.Load("Studio");
+            TestHost.Frames(2);
             Assert.Contains("broadcastUnityMsg(onLoadStageFinished, Studio)", Calls);
             Transform cam = Camera.main.transform;
             Touch(480, 320, TouchPhase.Began);
@@ -239,6 +243,7 @@ namespace Game.Tests
                 + "animationskeleton_dance03_feng_chr02_2-55|man|20013_man_hair|20014_man_coatpantshoes|30022_man_face|50001_wing_chest_m;"
                 + "animationskeleton_dance03_feng_chr03_2-55|man|20007_man_hair-0|20008_man_coat|20009_man_pantshoes|30004_man_face-0|50003_mask_head_m";
             TestHost.Load("MainGameScene");
+            TestHost.Frames(2);
             GameObject climax = GameObject.FindWithTag("FX_Climax");
             GameObject normal = GameObject.FindWithTag("FX_Normal");
             Assert.Equal("PreviewCamera", Camera.main.transform.parent.name);
@@ -282,7 +287,8 @@ namespace Game.Tests
             TestHost.Frames(1);
             GameObject overlay = GameObject.Find("LoadManager/UIGameLoading(Clone)");
             Assert.NotNull(overlay);
-            TestHost.Frames(2);
+            // Start, the database's WWW, the stage object's WWW, then its request.
+            TestHost.Frames(4);
             Assert.Null(GameObject.Find("LoadManager"));
             Assert.NotNull(GameObject.Find("Stage/Stars/we_star_Grow"));
 
@@ -322,7 +328,8 @@ namespace Game.Tests
             loader.OnStageLoadFinished += () => finished = true;
             loader.useOriginalCameraSettings = original;
             loader.SceneName = "MainGameScene";
-            TestHost.Frames(1);
+            // Start, then the database's WWW, then the objects' WWWs.
+            TestHost.Frames(3);
 
             Assert.True(finished && loader.loadFinished);
             Assert.Equal(new Color(0.3f, 0.3f, 0.4f), RenderSettings.ambientLight);
@@ -341,7 +348,8 @@ namespace Game.Tests
             mono.StartCoroutine(new LoadScenes(mono, "sce_japan").LoadDataBase());
             mono.StartCoroutine(new LoadScenes(mono, "DancingStageJConcert").LoadDataBase());
             mono.StartCoroutine(new LoadScenes(mono, "NoSuchStage").LoadDataBase());
-            TestHost.Frames(3);
+            // The concert's database's WWW, then two objects one after the other, each a WWW and a request.
+            TestHost.Frames(5);
 
             Assert.Equal(LightmapsMode.Dual, LightmapSettings.lightmapsMode);
             Assert.Equal(new[] { "sce_japan_far0/sce_japan_near0", "sce_japan_far1/sce_japan_near1" },
