@@ -60,22 +60,39 @@ namespace Player
         /// <summary>What NGUI sends to the object under a finger that touches and lifts.</summary>
         public static void Tap(string objectName)
         {
-            GameObject go = GameObject.Find(objectName);
-            if (go == null)
-            {
-                Engine.Log("[player] tap: no object " + objectName);
-                return;
-            }
-            // NGUI's camera only reaches an object through an enabled collider.
-            Collider collider = go.GetComponent<Collider>();
-            if (collider != null && !collider.enabled)
-            {
-                Engine.Log("[player] tap: " + objectName + " takes no tap now (its collider is off)");
-                return;
-            }
+            GameObject go = Touched(objectName, "tap");
+            if (go == null) return;
             go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
             go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
             go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>What NGUI sends to the object under a finger that touches, moves by delta and lifts.</summary>
+        public static void Drag(string objectName, Vector2 delta)
+        {
+            GameObject go = Touched(objectName, "drag");
+            if (go == null) return;
+            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>The object, if NGUI's camera can reach it: it only does through an enabled collider.</summary>
+        static GameObject Touched(string objectName, string action)
+        {
+            GameObject go = GameObject.Find(objectName);
+            if (go == null)
+            {
+                Engine.Log("[player] " + action + ": no object " + objectName);
+                return null;
+            }
+            Collider collider = go.GetComponent<Collider>();
+            if (collider != null && !collider.enabled)
+            {
+                Engine.Log("[player] " + action + ": " + objectName + " takes no " + action + " now (its collider is off)");
+                return null;
+            }
+            return go;
         }
 
         /// <summary>Prints the object and its children, one line each: active or not, and each widget's

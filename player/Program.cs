@@ -19,6 +19,7 @@ namespace Player
   --at T ACTION                  at T seconds:
       Object.Method(arg)         a native-app message (UnitySendMessage)
       tap:Name                   OnPress(true), OnPress(false), OnClick to the object Name
+      drag:Name,dx,dy            OnPress(true), OnDrag(dx,dy), OnPress(false) to the object Name
       key:KeyCode                a key pressed for one frame
       mouse:x,y[,down|up]        mouse position, button 0 pressed or released
       touch:x,y[,down|up]        one finger: down begins, up ends, else it moves
@@ -138,6 +139,10 @@ namespace Player
             {
                 case "tap":
                     return () => Host.Tap(rest);
+                case "drag":
+                    string[] d = rest.Split(',');
+                    Vector2 delta = new Vector2(Num(d[1]), Num(d[2]));
+                    return () => Host.Drag(d[0], delta);
                 case "show":
                     return () => Host.Show(rest);
                 case "key":

@@ -129,6 +129,8 @@ namespace Player
             test.checkBox.eventReceiver = testGo;
             test.sliderSpeedRate = Add<UISlider>(Obj("SpeedRate", testGo));
             test.sliderSpeedRate.eventReceiver = testGo;
+            test.sliderSpeedRate.foreground = Sprite("Foreground", test.sliderSpeedRate.gameObject).transform;
+            test.sliderSpeedRate.foreground.localScale = new Vector3(200, 8, 1);
             test.labelSpeedRate = Add<UILabel>(Obj("SpeedRateLabel", testGo));
             test.sliderMusic = Add<UISlider>(Obj("MusicProgress", testGo));
             test.sliderMusic.eventReceiver = mcGo;

@@ -110,7 +110,7 @@ namespace Player
             GameObject loading = Obj("Loading", ui);
             scene.loadingPanel = Add<UIPanel>(loading);
             Add<UILabel>(Obj("Percent", loading));
-            Add<UISlider>(Obj("Bar", loading));
+            Add<UISlider>(Obj("Bar", loading)).sliderValue = 0f;
             scene.effectPanel = Obj("ClimaxEffects", ui);
 
             GameObject countDown = Obj("CountDown", ui);

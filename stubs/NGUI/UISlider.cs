@@ -1,4 +1,4 @@
-// Replacement for NGUI: UISlider, a 0..1 value shown by its foreground; a change is sent to eventReceiver.
+// Replacement for NGUI: UISlider, a 0..1 value shown by its foreground, moved by a drag; a change is sent to eventReceiver.
 using UnityEngine;
 
 public class UISlider : MonoBehaviour
@@ -33,5 +33,13 @@ public class UISlider : MonoBehaviour
 			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
 				eventReceiver.SendMessage(functionName, v, SendMessageOptions.DontRequireReceiver);
 		}
+	}
+
+	// A drag moves the value by its x over the foreground's full width.
+	void OnDrag (Vector2 delta)
+	{
+		if (!enabled) return;
+		if (mFullSize == Vector3.zero) mFullSize = foreground.localScale;
+		sliderValue = rawValue + delta.x / mFullSize.x;
 	}
 }

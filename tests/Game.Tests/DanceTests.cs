@@ -108,6 +108,19 @@ namespace Game.Tests
 
         // Each note's offset from its moment (1 - |offset| against errorTime 0.9/0.75/0.5); null: not pressed. The fifth note
         // is the slider, held for 0.35 s of its 0.5 s.
+        // A tap on a popup opens its items; hard is picked, and SwitchSong reloads the dance with the hard chart.
+        [Fact]
+        public void HardPickedInTheDanceTestPanelLoadsTheHardChart()
+        {
+            Load(Song + "#songDiff#1#props#");
+            Host.Tap("DebugButton");
+            Host.Tap("PopupDiff");
+            Host.Tap("hard");
+            Host.Tap("SwitchSong");
+            TestHost.Frames(2, 0.1f);
+            Assert.Contains("broadcastUnityMsgWithReturnString(GetSongTxt, jar:file://" + Application.dataPath + "!/assets/Song2/song_16/song_16_hard.txt)", UnityMsgReceiver.Calls);
+        }
+
         [Fact]
         public void TapsAreJudgedByTheirTimingAgainstErrorTime()
         {
