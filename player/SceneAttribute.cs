@@ -3,7 +3,7 @@ using System;
 
 namespace Player
 {
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class SceneAttribute : Attribute
     {
         public readonly string Name;

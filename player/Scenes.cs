@@ -8,8 +8,8 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// A builder is a static method marked [Scene("name")], with no parameter or with the scene's name as
-    /// its one string parameter, in a file of its own under player/Scenes/. It creates the scene's
+    /// A builder is a static method marked [Scene("name")], with no parameter, in a file of its own
+    /// under player/Scenes/. It creates the scene's
     /// objects and scripts with Obj and Add and sets the inspector fields the code reads; Build runs it
     /// between Engine.BeginScene and Engine.EndScene, so Awake and OnEnable come after the fields are set.
     /// </summary>
@@ -26,8 +26,11 @@ namespace Player
                     builders = new Dictionary<string, MethodInfo>();
                     foreach (Type type in typeof(Scenes).Assembly.GetTypes())
                         foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                            foreach (SceneAttribute scene in method.GetCustomAttributes<SceneAttribute>())
+                        {
+                            SceneAttribute scene = method.GetCustomAttribute<SceneAttribute>();
+                            if (scene != null)
                                 builders.Add(scene.Name, method);
+                        }
                 }
                 return builders;
             }
@@ -58,7 +61,7 @@ namespace Player
             Engine.BeginScene();
             try
             {
-                builder.Invoke(null, builder.GetParameters().Length == 1 ? new object[] { name } : null);
+                builder.Invoke(null, null);
             }
             catch (TargetInvocationException e)
             {
@@ -88,6 +91,34 @@ namespace Player
         public static T Add<T>(GameObject go) where T : Component
         {
             return go.AddComponent<T>();
+        }
+
+        /// <summary>A new object with a UISprite of its name, under parent.</summary>
+        public static UISprite Sprite(string name, GameObject parent)
+        {
+            UISprite sprite = Add<UISprite>(Obj(name, parent));
+            sprite.spriteName = name;
+            return sprite;
+        }
+
+        /// <summary>A new object with a UILabel, under parent.</summary>
+        public static GameObject Label(string name, GameObject parent)
+        {
+            GameObject go = Obj(name, parent);
+            Add<UILabel>(go);
+            return go;
+        }
+
+        /// <summary>An NGUI button on go that sends function to target (to go itself when null).</summary>
+        public static GameObject Button(GameObject go, GameObject target, string function)
+        {
+            Add<BoxCollider>(go);
+            UIButtonMessage message = Add<UIButtonMessage>(go);
+            message.target = target;
+            message.functionName = function;
+            if (go.GetComponentInChildren<UIWidget>() == null)
+                Sprite("Sprite", go);
+            return go;
         }
     }
 }

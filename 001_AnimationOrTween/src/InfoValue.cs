@@ -24,9 +24,4 @@ public class InfoValue
 		InfoValue iv = other as InfoValue;
 		return iv != null && name == iv.name && System.Object.Equals(obj, iv.obj);
 	}
-
-	public override int GetHashCode()
-	{
-		return (name == null ? 0 : name.GetHashCode()) ^ (obj == null ? 0 : obj.GetHashCode());
-	}
 }

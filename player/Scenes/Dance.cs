@@ -101,7 +101,7 @@ namespace Player
             foreground.transform.localScale = new Vector3(400, 8, 1);
             info.sliderSongProgressBar.foreground = foreground.transform;
             Sprite("PointClimax", songBar).enabled = false;
-            info.buttonPause = Button("ButtonPause", infoGo, infoGo, "OnClickPause");
+            info.buttonPause = Button(Sprite("ButtonPause", infoGo).gameObject, infoGo, "OnClickPause");
 
             GameObject pauseGo = Obj("UIGamePause", panel);
             UIGamePause pause = Add<UIGamePause>(pauseGo);
@@ -135,14 +135,9 @@ namespace Player
             test.sliderMusic = Add<UISlider>(Obj("MusicProgress", testGo));
             test.sliderMusic.eventReceiver = mcGo;
             test.sliderMusic.functionName = "OnChangeProgress";
-            test.btnSwitchSong = Button("SwitchSong", testGo, loadGo, "ReloadDance");
-            Button("DebugButton", testGo, testGo, "OnPanelVisibile");
+            test.btnSwitchSong = Button(Sprite("SwitchSong", testGo).gameObject, loadGo, "ReloadDance");
+            Button(Sprite("DebugButton", testGo).gameObject, testGo, "OnPanelVisibile");
             return mc;
-        }
-
-        static UISprite Sprite(string name, GameObject parent)
-        {
-            return Add<UISprite>(Obj(name, parent));
         }
 
         // The shrinking ring of a note; its duration is set by MusicController.
@@ -156,20 +151,9 @@ namespace Player
             return scale;
         }
 
-        static GameObject Button(string name, GameObject parent, GameObject target, string function)
-        {
-            GameObject go = Obj(name, parent);
-            Add<UISprite>(go);
-            Add<BoxCollider>(go);
-            UIButtonMessage message = Add<UIButtonMessage>(go);
-            message.target = target;
-            message.functionName = function;
-            return go;
-        }
-
         static GameObject PauseButton(string name, GameObject pause, string function)
         {
-            GameObject go = Button(name, pause, pause, function);
+            GameObject go = Button(Sprite(name, pause).gameObject, pause, function);
             Add<TweenPosition>(go).enabled = false;
             return go;
         }

@@ -34,13 +34,6 @@ namespace Player
             DressingRooms.AvatarRig("SexSelection");
         }
 
-        static GameObject Label(string name, GameObject parent)
-        {
-            GameObject go = Obj(name, parent);
-            Add<UILabel>(go);
-            return go;
-        }
-
         [Scene("LoginScene")]
         static void LoginScene()
         {

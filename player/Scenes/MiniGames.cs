@@ -175,25 +175,6 @@ namespace Player
             return new AudioClip { name = name };
         }
 
-        static UISprite Sprite(string name, GameObject parent)
-        {
-            UISprite sprite = Add<UISprite>(Obj(name, parent));
-            sprite.spriteName = name;
-            return sprite;
-        }
-
-        /// <summary>An NGUI button on go that sends function to target (to go itself when null).</summary>
-        static GameObject Button(GameObject go, GameObject target, string function)
-        {
-            Add<BoxCollider>(go);
-            UIButtonMessage message = Add<UIButtonMessage>(go);
-            message.target = target;
-            message.functionName = function;
-            if (go.GetComponentInChildren<UIWidget>() == null)
-                Sprite("Sprite", go);
-            return go;
-        }
-
         static UIImageButton Answer(GameObject ui, GameObject game, string name, string function)
         {
             GameObject go = Button(Obj(name, ui), game, function);

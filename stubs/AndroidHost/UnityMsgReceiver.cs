@@ -1,7 +1,6 @@
 // Stand-in for the native Android app: the Java class com.welsadex.westar.game.model.unity.UnityMsgReceiver that MyUIKit reaches through AndroidJavaClass/AndroidJavaObject; it prints and keeps every call.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 namespace com.welsadex.westar.game.model.unity
@@ -57,16 +56,16 @@ namespace com.welsadex.westar.game.model.unity
 
         public void broadcastUnityMsg(string name, string a, string b, string c, string d) { Record("broadcastUnityMsg", name, a, b, c, d); }
 
-        // GetSongTxt reads the chart file for real; other names answer from Answers.
+        // GetSongTxt reads the chart file for real, by the engine's WWW path rule; other names answer from Answers.
         public string broadcastUnityMsgWithReturnString(string name, string arg)
         {
             Record("broadcastUnityMsgWithReturnString", name, arg);
             string answer;
             if (name == "GetSongTxt")
             {
-                string file = LocalPath(arg);
-                if (file != null && File.Exists(file))
-                    return File.ReadAllText(file);
+                WWW file = new WWW(arg);
+                if (file.error == null)
+                    return file.text;
                 Print("[native app] no file " + arg);
                 return string.Empty;
             }
@@ -78,18 +77,5 @@ namespace com.welsadex.westar.game.model.unity
         public void onMiniGameScore(string name, string score1, string score2) { Record("onMiniGameScore", name, score1, score2); }
 
         public void onChangedPopArrowPoint(string name, string popTag, string x, string y) { Record("onChangedPopArrowPoint", name, popTag, x, y); }
-
-        // A file under the apk's assets ("jar:file://...!/assets/x") is data/StreamingAssets/x; "file://" is dropped; http(s) is not local.
-        static string LocalPath(string path)
-        {
-            int assets = path.IndexOf("!/assets/", StringComparison.Ordinal);
-            if (assets >= 0)
-                return Path.Combine(Application.dataPath, "StreamingAssets", path.Substring(assets + "!/assets/".Length));
-            if (path.StartsWith("http://") || path.StartsWith("https://"))
-                return null;
-            while (path.StartsWith("file://"))
-                path = path.Substring("file://".Length);
-            return path;
-        }
     }
 }

@@ -18,8 +18,6 @@ public class UISpriteAnimation : MonoBehaviour
 	float mDelta = 0f;
 	bool mActive = true;
 
-	public bool isPlaying { get { return mActive; } }
-
 	// Runs on game time.
 	void Update ()
 	{

@@ -61,8 +61,6 @@ namespace UnityEngine
 			return (ReturnType)Convert.ChangeType(value, typeof(ReturnType));
 		}
 
-		public void CallStatic(string methodName, params object[] args) { Invoke(methodName, args, true); }
-
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Result<ReturnType>(Invoke(methodName, args, true)); }
 	}
 

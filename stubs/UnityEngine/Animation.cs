@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
@@ -181,7 +181,7 @@ namespace UnityEngine
 				s.time += dt * s.speed;
 				float length = s.clip.length;
 				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
-				if (mode == WrapMode.Loop || mode == WrapMode.PingPong)
+				if (mode == WrapMode.Loop)
 				{
 					if (length > 0f && s.time >= length)
 					{
@@ -190,10 +190,6 @@ namespace UnityEngine
 						from = 0f;
 					}
 					Fire(s.clip, from, s.time, false);
-				}
-				else if (mode == WrapMode.ClampForever)
-				{
-					Fire(s.clip, from, Mathf.Min(s.time, length), s.time >= length);
 				}
 				else if (s.time >= length)
 				{

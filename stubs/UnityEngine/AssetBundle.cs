@@ -62,8 +62,6 @@ namespace UnityEngine
 
 		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest(Load(name, type)); }
 
-		public Object[] LoadAll() { return LoadAll(typeof(Object)); }
-
 		public Object[] LoadAll(Type type)
 		{
 			var all = new List<Object>();

@@ -9,7 +9,6 @@ namespace UnityEngine
 		public Collider collider { get { return go.GetComponent<Collider>(); } }
 		public Camera camera { get { return go.GetComponent<Camera>(); } }
 		public GUIText guiText { get { return go.GetComponent<GUIText>(); } }
-		public ParticleEmitter particleEmitter { get { return go.GetComponent<ParticleEmitter>(); } }
 	}
 
 	public sealed partial class GameObject
@@ -18,8 +17,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 	}
 }

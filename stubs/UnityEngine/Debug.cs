@@ -11,11 +11,8 @@ namespace UnityEngine
 		public static void Log(object message) { Write(message, LogType.Log, ""); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Write(message, LogType.Warning, "Warning: "); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write(message, LogType.Error, "Error: "); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Write(exception, LogType.Exception, "Exception: "); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 
 		// Engine.Log gets the text with a "Warning: ", "Error: " or "Exception: " prefix for those kinds.
 		static void Write(object message, LogType type, string prefix)

@@ -80,7 +80,7 @@ namespace UnityEngine
 		public static void EndVertical() { }
 	}
 
-	public enum EventType { KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8 }
+	public enum EventType { KeyDown = 4, KeyUp = 5, Layout = 8 }
 
 	public class Event
 	{

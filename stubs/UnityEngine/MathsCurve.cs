@@ -35,7 +35,6 @@ namespace UnityEngine
 			k.Insert(i, key);
 			return i;
 		}
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
 
 		public int MoveKey(int index, Keyframe key)
 		{

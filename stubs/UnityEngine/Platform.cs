@@ -3,20 +3,19 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum ThreadPriority { Low = 0 }
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3 }
 
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+	public enum FogMode { }
 
-	public enum LightmapsMode { Single = 0, Dual = 1, Directional = 2 }
+	public enum LightmapsMode { Single = 0, Dual = 1 }
 
 	/// <summary>Saved preferences, kept in memory only.</summary>
 	public static class PlayerPrefs
 	{
 		static readonly Dictionary<string, string> store = new Dictionary<string, string>();
 
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v; return store.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { store[key] = value; }
 		public static void DeleteKey(string key) { store.Remove(key); }

@@ -47,7 +47,6 @@ namespace UnityEngine
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public ThreadPriority threadPriority { get; set; }
 
-		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text { get { return data == null ? "" : Encoding.UTF8.GetString(data); } }
 
 		string AssetName { get { return Path.GetFileNameWithoutExtension(file ?? url); } }

@@ -8,7 +8,7 @@ public class iTween : MonoBehaviour
 {
 	public enum EaseType { easeOutExpo, linear }
 
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, pingPong }
 
 	enum Kind { Move, Scale, Rotate, RotateAdd, Value }
 
@@ -215,8 +215,7 @@ public class iTween : MonoBehaviour
 			UnityEngine.Object.Destroy(this);
 		else {
 			elapsed = 0f;
-			if (loopType == LoopType.pingPong)
-				reverse = !reverse;
+			reverse = !reverse;
 		}
 		Call("oncomplete", null);
 	}

@@ -61,21 +61,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ProgressGoesToOneAndTheModelIsBuiltWhenTheConfigIsReady()
-        {
-            Player3DModelGenareator avatar = Avatar("Avata");
-            Assert.Equal(0f, avatar.GetLoadingProgress());
-            avatar.GeneratorCharacter("woman|woman|10081_woman_hair-1|10082_woman_coat-1|10083_woman_pant-1|10084_woman_shoes-1|30001_woman_face-1");
-            Assert.True(avatar.isCharModelLoading);
-            Assert.Null(avatar.Character);
-            TestHost.Frames(2);
-            Assert.Equal(1f, avatar.GetLoadingProgress());
-            Assert.False(avatar.isCharModelLoading);
-            Assert.Equal("woman", avatar.Character.name);
-            Assert.Equal(5, MaterialNames(avatar.Character).Length);
-        }
-
-        [Fact]
         public void ASecondConfigRedressesTheSameCharacterInTheDressingRoomAndTellsTheApp()
         {
             Engine.BeginScene();

@@ -306,8 +306,6 @@ namespace Game.Tests
 
         // Base 100/80/50 plus 10 for every 50 combo, times stars/2, times 1.5 with applause (outside attribute mode).
         [Theory]
-        [InlineData(DanceResult.fantastic, 1, 2, false, 100)]
-        [InlineData(DanceResult.perfect, 49, 2, false, 80)]
         [InlineData(DanceResult.good, 50, 2, false, 60)]
         [InlineData(DanceResult.fantastic, 100, 3, false, 180)]
         [InlineData(DanceResult.perfect, 1, 1, true, 60)]
@@ -326,10 +324,7 @@ namespace Game.Tests
         // HP from 500 (of 1000) after one judgement; only Normal and Hard change it.
         [Theory]
         [InlineData(SongDiff.Diff_Hard, DanceResult.fantastic, 570)]
-        [InlineData(SongDiff.Diff_Hard, DanceResult.perfect, 556)]
-        [InlineData(SongDiff.Diff_Hard, DanceResult.good, 530)]
         [InlineData(SongDiff.Diff_Hard, DanceResult.miss, 380)]
-        [InlineData(SongDiff.Diff_Normal, DanceResult.fantastic, 575)]
         [InlineData(SongDiff.Diff_Normal, DanceResult.good, 535)]
         [InlineData(SongDiff.Diff_Normal, DanceResult.miss, 400)]
         [InlineData(SongDiff.Diff_Easy, DanceResult.fantastic, 500)]

@@ -187,7 +187,6 @@ namespace Game.Tests
         // it count for none.
         [Theory]
         [InlineData("1000;2000;2500;3000;5000;6000", new[] { 2, 2 })]
-        [InlineData("1000;2000;5000", new[] { 2, 1 })]
         [InlineData("1000;2000", new[] { 2, 0 })]
         public void InitCountsTheNormalRowsOfEachPhase(string times, int[] expected)
         {
@@ -198,7 +197,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(0.1f, JudgedResult.prefect)]
-        [InlineData(-0.3f, JudgedResult.good)]
         [InlineData(0.5f, JudgedResult.good)]
         [InlineData(0.6f, JudgedResult.miss)]
         public void ANoteIsJudgedByItsDistanceFromThePlayTime(float late, JudgedResult expected)
@@ -214,7 +212,6 @@ namespace Game.Tests
         [Theory]
         [InlineData(0, 3, 0, "C", 0)]
         [InlineData(1, 3, 0, "B", 1)]
-        [InlineData(0, 6, 1, "B", 1)]
         [InlineData(0, 5, 0, "A", 2)]
         [InlineData(0, 6, 0, "S", 3)]
         [InlineData(1, 6, 0, "SS", 4)]

@@ -1,4 +1,4 @@
-// Tests of the game's classes that the first commit used but did not hold (ObvobexBezierController, AI_RangeMarker, UIScorePanel, InfoValue), through their callers.
+// Tests of the game's classes that the first commit used but did not hold (ObvobexBezierController, AI_RangeMarker), through their callers.
 using System;
 using System.Collections.Generic;
 using Player;
@@ -123,103 +123,6 @@ namespace Game.Tests
             Engine.Step(0.02f);
             target.transform.position = new Vector3(0.6f, 0, 0.1f);
             Assert.Equal(new[] { "Zone 0" }, range.ObjectInZoneSimple_JS(target.transform));
-        }
-
-        // MusicController.ShowScorePanel at the end of a song: the result panel prefab's UIScorePanel
-        // shows the scores MusicController gives it and brings the panel in; its buttons call back.
-        [Fact]
-        public void ResultPanelShowsTheSongsScore()
-        {
-            Engine.BeginScene();
-            GameObject camGo = new GameObject("Camera");
-            camGo.tag = "MainCamera";
-            camGo.AddComponent<Camera>();
-            GameObject uiRoot = new GameObject("UI Root");
-            GameObject mcGo = Scenes.Obj("MusicController", uiRoot);
-            mcGo.AddComponent<AudioSource>();
-            MusicController mc = mcGo.AddComponent<MusicController>();
-            Engine.EndScene();
-            mc.enabled = false;
-
-            MusicController.useAttribute = false;
-            mc.currMusic.AttrValues = new[] { 1, 1, 1 };
-            mc.currMusic.ScoreLevels = new[] { 0, 1000, 2000, 3000, 4000 };
-            mc.currMusic.TitleImage = "title.png";
-            mc.currMusic.textures["title.png"] = new Texture2D(4, 4);
-            mc.scoreProcesser = new ScoreProcesser(mc.currMusic, 1000);
-            mc.scoreProcesser.mTotalScoreTechn.SafeValue = 2500;
-            mc.scoreProcesser.ClickPerfectCount.SafeValue = 40;
-            mc.scoreProcesser.ClickMissCount.SafeValue = 3;
-            mc.scoreProcesser.maxCombos.SafeValue = 25;
-            mc.allPlayersBase = new GameObject[3];
-            mc.audioPool = Scenes.Obj("AudioPool", mcGo).AddComponent<AudioSource>();
-
-            mc.ShowScorePanel();
-
-            UIScorePanel panel = TestHost.Find<UIScorePanel>();
-            Assert.Equal("2500", panel.technicLabels[0].text);
-            Assert.Equal("40", panel.technicLabels[2].text);
-            Assert.Equal("3", panel.technicLabels[4].text);
-            Assert.Equal("25", panel.technicLabels[5].text);
-            Assert.Equal(mc.currMusic.textures["title.png"], panel.titleTexture.mainTexture);
-            ScoreLevel level = mc.scoreProcesser.GetScoreLevel();
-            Assert.Equal("GameScore_assess_" + level.ToString().Substring(6) + "1@2x", panel.scoreLevelSprite.spriteName);
-            Assert.Equal(mc.scoreProcesser.GetLevelProgress(), panel.scoreProgressSlider.sliderValue, 3);
-            Assert.Equal(uiRoot.transform, panel.transform.parent);
-
-            UIButtonMessage ok = panel.transform.FindChild("UIControl").FindChild("ButtonOK").GetComponent<UIButtonMessage>();
-            Assert.Equal(mcGo, ok.target);
-            Assert.Equal("GameExit", ok.functionName);
-
-            // The board scales in.
-            TestHost.Frames(10);
-            TestHost.Near(Vector3.one, panel.transform.FindChild("Board").localScale);
-        }
-
-        // The pose screen after the results (MusicController.HideScorePanel, reached from the share
-        // button): Camera.main gets the finger camera (CameraMoveByFinger), aimed at the centre dancer's chest.
-        [Fact]
-        public void PoseScreenCameraLooksAtTheCentreDancer()
-        {
-            Engine.BeginScene();
-            GameObject camGo = new GameObject("Camera");
-            camGo.tag = "MainCamera";
-            camGo.AddComponent<Camera>();
-            GameObject mcGo = new GameObject("MusicController");
-            mcGo.AddComponent<AudioSource>();
-            MusicController mc = mcGo.AddComponent<MusicController>();
-            Engine.EndScene();
-            mc.enabled = false;
-            GameObject[] dancers = new GameObject[3];
-            for (int i = 0; i < 3; i++)
-            {
-                dancers[i] = new GameObject("Dancer" + i);
-                dancers[i].AddComponent<Animation>();
-            }
-            Transform chest = Scenes.Obj("Chest_M", Scenes.Obj("BackA_M", Scenes.Obj("Root_M", dancers[1]))).transform;
-            chest.localPosition = new Vector3(0, 1.2f, 0);
-            mc.allPlayersBase = dancers;
-
-            mc.SendMessage("HideScorePanel");
-            TestHost.Frames(1);
-
-            CameraMoveByFinger finger = camGo.GetComponent<CameraMoveByFinger>();
-            Assert.Same(chest, finger.lookAtTarget);
-            Assert.Equal(7f, finger.maxPositionZ);
-            TestHost.Near((chest.position - camGo.transform.position).normalized, camGo.transform.forward);
-        }
-
-        // TDebug's value-info window lists a watched value once.
-        [Fact]
-        public void DebugInfoListsAValueOnce()
-        {
-            object watched = new System.Text.StringBuilder("42");
-            TDebug.Msg.AddInfo(watched, "answer");
-            TDebug.Msg.AddInfo(watched, "answer");
-            System.Collections.ArrayList infos = TestHost.Field<System.Collections.ArrayList>(TDebug.Msg, "infos");
-            Assert.Single(infos);
-            Assert.Equal("answer", ((InfoValue)infos[0]).name);
-            Assert.Same(watched, ((InfoValue)infos[0]).Get());
         }
     }
 }

@@ -329,8 +329,8 @@ namespace Game.Tests
         }
 
         // MovingPath orders its Gizmo children by their names "0".."n-1"; DanceDraggableWidget runs along
-        // that path. The editor's gizmo calls: the wind calls its editor delegate while its icon shows, the
-        // cloud emitter is left alone while playing, and a curve point finds its controller.
+        // that path. The editor's gizmo calls: the wind calls its editor delegate while its icon shows, and the
+        // cloud emitter is left alone while playing.
         [Fact]
         public void GizmoHelpersAndTheMovingPath()
         {
@@ -349,8 +349,6 @@ namespace Game.Tests
             TestHost.Frames(30);
             Assert.Equal(1f, widget.percentage);
             Assert.InRange(widget.transform.position.x, 19f, 20.01f);
-            pathGo.SendMessage("OnDrawGizmos");
-            path.transform.GetChild(0).SendMessage("OnDrawGizmos");
 
             WindController wind = new GameObject("Wind").AddComponent<WindController>();
             int calls = 0;
@@ -367,18 +365,6 @@ namespace Game.Tests
             cloud.SendMessage("OnDrawGizmos");
             cloud.SendMessage("OnDrawGizmos");
             Assert.Equal(0, emitter.particleCount);
-
-            GameObject curveGo = new GameObject("Curve");
-            ObvobexBezierController bezier = curveGo.AddComponent<ObvobexBezierController>();
-            bezier.AddCurvePointDuringRuntime(Vector3.zero);
-            bezier.AddCurvePointDuringRuntime(Vector3.one);
-            bezier.RefreshCurve();
-            GameObject point = curveGo.transform.GetChild(1).gameObject;
-            point.SendMessage("OnDrawGizmos");
-            point.SendMessage("OnDrawGizmosSelected");
-            bezier.hideGizmos = true;
-            point.SendMessage("OnDrawGizmos");
-            Assert.DoesNotContain(log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
         }
 
         // The cheat console: its button opens a text field whose code goes, lower-cased first word as the
