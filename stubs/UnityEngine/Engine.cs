@@ -286,7 +286,7 @@ namespace UnityEngine
 			try { a(); } catch (Exception e) { Debug.LogException(e); }
 		}
 
-		// SendMessage/BroadcastMessage/SendMessageUpwards: to the scripts of the active objects given.
+		// SendMessage: to the scripts of the active objects given.
 		internal static void Deliver(IEnumerable<GameObject> targets, string name, object value, SendMessageOptions options)
 		{
 			bool received = false;
