@@ -106,8 +106,6 @@ namespace Game.Tests
             Assert.Equal("GameScore_assess_S1@2x", panel.scoreLevelSprite.spriteName);
         }
 
-        // Each note's offset from its moment (1 - |offset| against errorTime 0.9/0.75/0.5); null: not pressed. The fifth note
-        // is the slider, held for 0.35 s of its 0.5 s.
         // A tap on a popup opens its items; hard is picked, and SwitchSong reloads the dance with the hard chart.
         [Fact]
         public void HardPickedInTheDanceTestPanelLoadsTheHardChart()
@@ -121,6 +119,8 @@ namespace Game.Tests
             Assert.Contains("broadcastUnityMsgWithReturnString(GetSongTxt, jar:file://" + Application.dataPath + "!/assets/Song2/song_16/song_16_hard.txt)", UnityMsgReceiver.Calls);
         }
 
+        // Each note's offset from its moment (1 - |offset| against errorTime 0.9/0.75/0.5); null: not pressed. The fifth note
+        // is the slider, held for 0.35 s of its 0.5 s.
         [Fact]
         public void TapsAreJudgedByTheirTimingAgainstErrorTime()
         {
