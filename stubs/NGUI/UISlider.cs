@@ -11,6 +11,16 @@ public class UISlider : MonoBehaviour
 	[SerializeField] float rawValue = 1f;
 	Vector3 mFullSize = Vector3.zero;
 
+	// The foreground's scale at full value, taken the first time it is needed.
+	Vector3 fullSize
+	{
+		get
+		{
+			if (mFullSize == Vector3.zero) mFullSize = foreground.localScale;
+			return mFullSize;
+		}
+	}
+
 	// Kept in 0..1. A change resizes the foreground (or fills it, when it is a filled sprite) and sends functionName with the value.
 	public float sliderValue
 	{
@@ -24,11 +34,7 @@ public class UISlider : MonoBehaviour
 			{
 				UIFilledSprite fs = foreground.GetComponent<UIFilledSprite>();
 				if (fs != null) fs.fillAmount = v;
-				else
-				{
-					if (mFullSize == Vector3.zero) mFullSize = foreground.localScale;
-					foreground.localScale = new Vector3(mFullSize.x * v, mFullSize.y, mFullSize.z);
-				}
+				else foreground.localScale = new Vector3(fullSize.x * v, fullSize.y, fullSize.z);
 			}
 			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
 				eventReceiver.SendMessage(functionName, v, SendMessageOptions.DontRequireReceiver);
@@ -39,7 +45,6 @@ public class UISlider : MonoBehaviour
 	void OnDrag (Vector2 delta)
 	{
 		if (!enabled) return;
-		if (mFullSize == Vector3.zero) mFullSize = foreground.localScale;
-		sliderValue = rawValue + delta.x / mFullSize.x;
+		sliderValue = rawValue + delta.x / fullSize.x;
 	}
 }
