@@ -228,7 +228,7 @@ public class BaseNode : MonoBehaviour
                 // A miss is absorbed when either light curtain has a use left; then combo is kept
                 // and the queue records a hit.
                 bool lightBool = musicController.gameProps.lightCurtain == null || !musicController.gameProps.lightCurtain.UseProp(pos,musicController.statePanel);
-                bool superLightBool = musicController.gameProps.superLightCurtain == null || !musicController.gameProps.superLightCurtain.UseProp(pos,musicController.statePanel);
+                bool superLightBool = !lightBool || musicController.gameProps.superLightCurtain == null || !musicController.gameProps.superLightCurtain.UseProp(pos,musicController.statePanel);
                 if (lightBool && superLightBool)
                 {
                     musicController.scoreProcesser.mComboCount.SafeValue = 0;

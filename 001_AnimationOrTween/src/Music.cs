@@ -187,9 +187,9 @@ public class Music
             DancerAnimationIDs = mNotesParser.GetNodeContent("General").GetStringValueByKey("DancerAnimationIDs").Split(',');
 
             NodeContent nodeContentClimax = mNotesParser.GetNodeContent("ClimaxMode");
-            nodeContentClimax.ResetCursor();
+            if (nodeContentClimax != null) nodeContentClimax.ResetCursor();
             climaxValues = new List<GroupLValues>();
-            while (nodeContentClimax.HasNext())
+            while (nodeContentClimax != null && nodeContentClimax.HasNext())
             {
                 ContentValue cvHitObjects = nodeContentClimax.Next();
                 // Only entries with exactly two fields count as a climax section; other rows are
@@ -207,8 +207,8 @@ public class Music
 
             //Events
             NodeContent nodeContentEvents = mNotesParser.GetNodeContent("Events");
-            // Breaks start as an empty list even when the Events node is absent, unlike the climax
-            // list, which needs the node to exist.
+            // Breaks start as an empty list even when the Events node is absent, as the climax list
+            // does.
             breakPeriods = new List<BreakPeriods>();
             if (nodeContentEvents != null)
             {

@@ -178,9 +178,11 @@ public class MusicController : MonoBehaviour
         }
 
         // Rejection sampling: a site is retried (i-- then continue) until it is unique and lands
-        // on a circle note, so a song with too few distinct circle notes in the allowed range
-        // never leaves this loop.
-        if (currMusic.HitObjectsValues.Count <= 40) propsSite = new int[i];
+        // on a circle note, so the sites are first cut to the circle notes in the allowed range.
+        int circles = 0;
+        for (int k = 20; k < currMusic.HitObjectsValues.Count - 20; k++)
+            if (currMusic.HitObjectsValues[k].mType == HitObjectsValues.HitObjectType.HitObjectType_Circle) circles++;
+        if (i + circles < propsSite.Length) propsSite = new int[i + circles];
         for (; i < propsSite.Length; i++)
         {
             // Prop sites are note indices drawn from [20, count-20), so the first and last 20

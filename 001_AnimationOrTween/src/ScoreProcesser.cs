@@ -112,8 +112,8 @@ public class ScoreProcesser
         this.songStar.SafeValue = music.SongStar;
     }
     /// <summary>
-    /// Clears the per-play totals and tallies. It leaves hp, the charm totals and m_isCalculated as
-    /// they are, so charm is not computed again after a reset.
+    /// Clears the per-play totals and tallies, and the charm, so GetCharmScore computes it again.
+    /// It leaves hp as it is.
     /// </summary>
     public void Reset()
     {
@@ -134,6 +134,8 @@ public class ScoreProcesser
         totalScoreAttrSing.SafeValue = 0;
         totalScoreAttrDance.SafeValue = 0;
         totalScoreAttrShow.SafeValue = 0;
+        mtotalScoreCharm.SafeValue = 0;
+        m_isCalculated = false;
     }
     public void SetScoreLevelLine(int[] levelLine)
     {
@@ -618,8 +620,8 @@ public class ScoreProcesser
     }
     private bool m_isCalculated;
     /// <summary>
-    /// Charm is computed only once per instance, and later calls keep the first result. Each slot's
-    /// bonus is technique score × factor × charmPower, with weights of 0.5, 1 and 0.5.
+    /// Charm is computed only once per play (Reset clears it), and later calls keep the first result.
+    /// Each slot's bonus is technique score × factor × charmPower, with weights of 0.5, 1 and 0.5.
     /// </summary>
     public void GetCharmScore()
     {

@@ -156,9 +156,8 @@ public class SongParser {
 						song.tunesLine.Add(tunes);
 				}
 			} else if(parsingClimax) {
-				// Unlike the HitObjects section, only an exactly empty line ends this section; a
-				// whitespace-only line reaches float.Parse.
-				if(line.Equals(string.Empty)) {
+				// As in the HitObjects section, an empty or whitespace-only line ends this section.
+				if(line.Trim().Equals(string.Empty)) {
 					parsingClimax = false;
 				} else {
 					string[] splitted = line.Split(',');

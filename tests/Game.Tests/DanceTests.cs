@@ -106,6 +106,36 @@ namespace Game.Tests
             Assert.Equal("GameScore_assess_S1@2x", panel.scoreLevelSprite.spriteName);
         }
 
+        // A miss under both light curtains spends one use of the light curtain only.
+        [Fact]
+        public void AMissUnderBothLightCurtainsSpendsOnlyOne()
+        {
+            MusicController mc = Load(Song + "#songDiff#1#props#");
+            Until(() => mc.audioSource.isPlaying, 0.1f, 15f);
+            mc.gameProps.UseProps(null, "LightCurtain");
+            mc.gameProps.UseProps(null, "SuperLightCurtain");
+            Until(() => mc.gameProps.lightCurtain.index > 0, 0.05f, 4f);
+            Assert.Equal(0, mc.gameProps.superLightCurtain.index);
+            Assert.Equal(0, mc.scoreProcesser.ClickMissCount.SafeValue);
+        }
+
+        // Props sit on circle notes between the first and last twenty: a chart with fewer such circles than props gets
+        // a site on each of them and no more.
+        [Fact]
+        public void PropsTakeNoMoreSitesThanTheChartHasCircles()
+        {
+            MusicController mc = Load(Song + "#songDiff#1#props#");
+            string rows = "";
+            for (int i = 0; i < 45; i++)
+                rows += "0,0," + (1000 + 100 * i) + (i == 22 ? ",1,0\n" : ",2,0,L|140:0,1,140\n");
+            mc.currMusic = Parse(Chart(rows), Info);
+            MusicController.props = new[] { "LightCurtain", "Applause" };
+            System.Threading.Thread set = new System.Threading.Thread(() => mc.SendMessage("SetProps")) { IsBackground = true };
+            set.Start();
+            Assert.True(set.Join(5000), "SetProps did not end");
+            Assert.Equal(new[] { 22 }, TestHost.Field<int[]>(mc, "propsSite"));
+        }
+
         // A tap on a popup opens its items; hard is picked, and SwitchSong reloads the dance with the hard chart.
         [Fact]
         public void HardPickedInTheDanceTestPanelLoadsTheHardChart()
@@ -379,6 +409,20 @@ namespace Game.Tests
             Assert.Equal(progress, s.GetLevelProgress(), 3);
         }
 
+        // A new play after Reset gets its charm from its own technique score (middle charm 5940: factor 1).
+        [Fact]
+        public void CharmIsComputedAgainAfterReset()
+        {
+            LoadManager.charm = new[] { 0, 5940, 0 };
+            ScoreProcesser s = new ScoreProcesser(MusicOf(2, SongDiff.Diff_Hard));
+            s.mTotalScoreTechn.SafeValue = 100;
+            s.GetCharmScore();
+            s.Reset();
+            s.mTotalScoreTechn.SafeValue = 300;
+            s.GetCharmScore();
+            Assert.Equal(300, s.mtotalScoreCharm.SafeValue);
+        }
+
         [Fact]
         public void ApplauseLastsTwentyHitsThenItsIconGoes()
         {
@@ -475,13 +519,13 @@ namespace Game.Tests
             Assert.Equal(new[] { 0.5f, 0.25f, 0.4f }, music.HitObjectsValues.ConvertAll(n => (float)Math.Round(n.mTickTime, 3)).ToArray());
         }
 
-        // A chart without one of its sections: [Difficulty] and [Events] may be left out, the others are needed.
+        // A chart without one of its sections: [Difficulty], [Events] and [ClimaxMode] may be left out, the others are needed.
         [Theory]
         [InlineData("Difficulty", false)]
         [InlineData("Events", false)]
         [InlineData("TimingPoints", true)]
         [InlineData("General", true)]
-        [InlineData("ClimaxMode", true)]
+        [InlineData("ClimaxMode", false)]
         public void AChartWithoutASection(string section, bool fails)
         {
             string chart = Chart("0,0,2000,2,0,L|140:0,1,140", skip: section);
@@ -493,6 +537,7 @@ namespace Game.Tests
             Music music = Parse(chart, "");
             Assert.Equal(section == "Difficulty" ? 0 : 500, music.HitObjectsValues[0].mMoveTime);
             Assert.Equal(section == "Events" ? 0 : 1, music.BreakPeriods.Count);
+            Assert.Equal(section == "ClimaxMode" ? 0 : 1, music.ClimaxValues.Count);
         }
     }
 }

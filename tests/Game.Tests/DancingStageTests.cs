@@ -183,6 +183,14 @@ namespace Game.Tests
             Assert.Equal(new[] { 3f, 8.5f }, song.climaxTimes.Peek());
         }
 
+        [Fact]
+        public void AWhitespaceLineEndsTheClimaxSection()
+        {
+            Song song = SongParser.getInstance().parseSong("[ClimaxMode]\n2000,3000\n \t\n[HitObjects]\n0,0,1000,1,0");
+            Assert.Single(song.climaxTimes);
+            Assert.Equal("normalNode@1", Describe(song));
+        }
+
         // The normal rows before each climax and after the last: a row at a climax's start counts before it, rows inside
         // it count for none.
         [Theory]
