@@ -52,7 +52,7 @@ public class Cheat : Singleton<Cheat>
 			
 			// The Return key applies the code only in the editor. Elsewhere the Enter button is
 			// needed.
-			if (Application.isEditor && Event.current.isKey && Event.current.keyCode == KeyCode.Return)
+			if (Application.isEditor && Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Return)
 			{
 				Apply();
 			}

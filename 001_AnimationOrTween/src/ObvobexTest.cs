@@ -23,6 +23,7 @@ public class ObvobexTest : MonoBehaviour {
     /// </summary>
     public void drawCurve(Vector2[] path) {
         bezierController = root.AddComponent<ObvobexBezierController>();
+        root.transform.parent = transform;
         root.transform.position = root.transform.position;
 
 

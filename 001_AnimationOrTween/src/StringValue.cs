@@ -34,15 +34,15 @@ public class KeyValues : StringValue{
     }
 
     /// <summary>
-    /// Components are parsed as integers and handed to Color as they are, so "255,128,0" gives 255,
-    /// 128, 0 rather than 0..1 values; any other count gives transparent black.
+    /// Components are bytes (0..255), as the chart's [Colours] section stores them, so "255,128,0"
+    /// gives 1, 0.5, 0; any other count gives transparent black.
     /// </summary>
     public Color getColorValue(){
         string[] s = mValue.Split(new char[]{','});
         if(s.Length == 3){
-            return new Color(int.Parse(s[0]),int.Parse(s[1]),int.Parse(s[2]));
+            return new Color(int.Parse(s[0])/255f,int.Parse(s[1])/255f,int.Parse(s[2])/255f);
         }else if(s.Length == 4){
-            return new Color(int.Parse(s[0]),int.Parse(s[1]),int.Parse(s[2]),int.Parse(s[3]));
+            return new Color(int.Parse(s[0])/255f,int.Parse(s[1])/255f,int.Parse(s[2])/255f,int.Parse(s[3])/255f);
         }
         return new Color(0,0,0,0);
 

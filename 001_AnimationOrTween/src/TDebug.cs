@@ -204,12 +204,12 @@ public class TDebug : MonoBehaviour
 		foreach(InfoValue iv in infos)
 		{
 			//以Label实现显示   
-			GUILayout.Label(iv.name + ":  " + iv.Get().ToString());
+			GUILayout.Label(iv.name + ":  " + iv.Get());
 		}
 		//显示附加信息，hashtakle  
 		foreach(DictionaryEntry de in maps)
 		{
-			GUILayout.Label((de.Key) + ":  " + de.Value.ToString());
+			GUILayout.Label((de.Key) + ":  " + de.Value);
 		}
 		//窗口放入  
 		GUI.DragWindow();

@@ -220,12 +220,11 @@ public class AI_Range : MonoBehaviour {
     {
       // MeshFilter.mesh makes a per-instance copy of the mesh in play mode.
       Bounds bounds = mfs[i].mesh.bounds;
-      // The corners are transformed by the target root, not by the child that holds the mesh.
-      if (PointInZone(target.TransformPoint(bounds.max), marker))
+      if (PointInZone(mfs[i].transform.TransformPoint(bounds.max), marker))
       {
         return true;
       }
-      if (PointInZone(target.TransformPoint(bounds.min), marker))
+      if (PointInZone(mfs[i].transform.TransformPoint(bounds.min), marker))
       {
         return true;
       }

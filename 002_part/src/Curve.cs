@@ -144,9 +144,7 @@ public class Curve : IDisposable {
     #endregion
 
     #region Usuwanie punktu kontrolnego
-    // Destroy is deferred to the end of the frame, so an immediate refresh may still see the
-    // removed point.
-    UnityEngine.Object.Destroy(curveController.transform.GetChild(indexOfPoint).gameObject);
+    UnityEngine.Object.DestroyImmediate(curveController.transform.GetChild(indexOfPoint).gameObject);
     if (refreshCarve)
     {
       curveController.RefreshCurve();

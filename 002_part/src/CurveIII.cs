@@ -84,9 +84,7 @@ public class CurveIII : MonoBehaviour {
         Keyframe rightKey = curveX[z];
         rightKey.time = step;
         curveX.MoveKey(z, rightKey);
-        // AddKey runs inside the loop, so the curve length changes while it is being walked;
-        // errors on each axis are swallowed.
-        curveX.AddKey(new Keyframe(1.0f, pos.x));
+        // Errors on each axis are swallowed.
       }
       catch
       {}
@@ -96,7 +94,6 @@ public class CurveIII : MonoBehaviour {
         Keyframe rightKey = curveY[z];
         rightKey.time = step;
         curveY.MoveKey(z, rightKey);
-        curveY.AddKey(new Keyframe(1.0f, pos.y));
       }
       catch
       {}
@@ -106,11 +103,14 @@ public class CurveIII : MonoBehaviour {
         Keyframe rightKey = curveZ[z];
         rightKey.time = step;
         curveZ.MoveKey(z, rightKey);
-        curveZ.AddKey(new Keyframe(1.0f, pos.z));
       }
       catch
       {}
     }
+    // The new key goes at 1 once every existing key has been moved below it.
+    curveX.AddKey(new Keyframe(1.0f, pos.x));
+    curveY.AddKey(new Keyframe(1.0f, pos.y));
+    curveZ.AddKey(new Keyframe(1.0f, pos.z));
   }
 
   public void OnDrawGizmos()

@@ -93,12 +93,10 @@ public class ObvobexInterpolator : MonoBehaviour
     _evaluateAutomatically = true;
 		_currentTime = 0f;
     // The length is the time of the last key; a curve with no keys throws here.
-    float finishTime = Time.realtimeSinceStartup + curve.keys[curve.keys.Length - 1].time;
-    while (Time.realtimeSinceStartup <= finishTime)
+    float finishTime = curve.keys[curve.keys.Length - 1].time;
+    while (_currentTime <= finishTime)
     {
       yield return null;
-			// Time advances by scaled deltaTime while the end is measured in real time, so
-			// timescale changes alter how far time gets.
 			_currentTime += Time.deltaTime;
     }
     _evaluateAutomatically = false;

@@ -65,7 +65,7 @@ namespace Examples
             curve.AddCurveControlPoint(NewPoint, true);
             PrintCurve("curve with " + NewPoint, curve);
             curve.RemoveCurveControlPoint(1, false);
-            Engine.Step(Step); // the point goes at the end of the frame
+            Engine.Step(Step);
             curve.RefreshCurve();
             PrintCurve("curve without point 1", curve);
 

@@ -464,6 +464,15 @@ namespace Game.Tests
             Assert.Equal(8000, music.ClimaxValues[0].mValues2);
         }
 
+        // The chart's [Colours] keep bytes, as osu! charts do: 255,128,0 is orange.
+        [Fact]
+        public void ChartColoursAreReadAsBytes()
+        {
+            NotesParser parser = new NotesParser();
+            parser.LoadConfigFile(Temp(Chart("96,96,1000,1,2") + "\n[Colours]\nCombo1 : 255,128,0\n"), "");
+            Assert.Equal(new Color(1f, 128f / 255f, 0f), parser.GetNodeContent("Colours").GetColorValueByKey("Combo1"));
+        }
+
         // A slider's time: its length at the beat of the red point before it, scaled by a green point after that; the tick
         // period is one beat whatever the repeats.
         [Fact]

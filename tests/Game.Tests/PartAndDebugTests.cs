@@ -159,6 +159,19 @@ namespace Game.Tests
             Assert.Equal(new[] { "Zone 0", "Zone 1" }, range.ObjectInZoneSimple(target.transform).ToArray());
         }
 
+        // A mesh on a child placed away from the target's root: its corners are placed by that child.
+        [Fact]
+        public void BoxedZonesPlaceMeshCornersByTheirOwnObject()
+        {
+            AI_Range range = new GameObject("AI").AddComponent<AI_Range>();
+            range.CreateMarker();
+            GameObject target = new GameObject("Target");
+            target.transform.position = new Vector3(0, 0, 5);
+            Child(target, "Body", new Vector3(0, 0, 1.2f)).AddComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, Vector3.one);
+            Engine.Step(0.02f);
+            Assert.Equal(new[] { "Zone 0" }, range.ObjectInZoneBoxed(target.transform).ToArray());
+        }
+
         // A Curve over a Bezier controller with control points (0,0,0), (5,0,0), (10,0,0) added through it:
         // 100 points along the x axis, length 10; nearest points; invert; remove a point.
         [Fact]
@@ -193,17 +206,14 @@ namespace Game.Tests
             TestHost.Near(new Vector3(10, 0, 0), curve.curvePoints[0]);
             TestHost.Near(Vector3.zero, curve.curvePoints[99]);
 
-            // A removed point goes at the end of the frame (out-of-range indices are ignored); without the
-            // middle point the line runs straight from end to end.
+            // A removed point goes at once, so an immediate refresh leaves it out (out-of-range indices are
+            // ignored); without the middle point the line runs straight from end to end.
             curve.AddCurveControlPoint(new Vector3(10, 10, 0), false);
-            curve.RemoveCurveControlPoint(3, false);
+            curve.RemoveCurveControlPoint(3, true);
             curve.RemoveCurveControlPoint(7, false);
-            Engine.Step(0.02f);
-            curve.RefreshCurve();
             Assert.Equal(3, curve.GetCurveControlPointsCount());
-            curve.RemoveCurveControlPoint(1, true);
-            Assert.Equal(3, curve.GetCurveControlPointsCount());
-            Engine.Step(0.02f);
+            Assert.Equal(10f, curve.GetCurveLength(true), 3);
+            curve.RemoveCurveControlPoint(1, false);
             curve.RefreshCurve();
             Assert.Equal(2, curve.GetCurveControlPointsCount());
             Assert.Equal(10f, curve.GetCurveLength(true), 3);
@@ -232,7 +242,7 @@ namespace Game.Tests
             test.drawCurve(new[] { new Vector2(0, 0), new Vector2(-100, 200), new Vector2(-300, 0) });
 
             ObvobexBezierController bezier = test.root.GetComponent<ObvobexBezierController>();
-            Assert.Null(test.root.transform.parent);
+            Assert.Same(test.transform, test.root.transform.parent);
             Assert.Equal(3, bezier.GetComponentsInChildren<ObvobexCurvePoint>().Length);
             Assert.Equal(300, bezier.wayPoints.Length);
             Assert.Equal(300, test.root.GetComponent<LineRenderer>().points.Length);
@@ -326,6 +336,18 @@ namespace Game.Tests
             interpolator.Reset();
             TestHost.Frames(2, 0.25f);
             Assert.Equal(0f, interpolator.EvaluateAutomatically());
+        }
+
+        // At half speed the curve plays on in game time: after 3 s it is at 1.5 s of its 2 s.
+        [Fact]
+        public void InterpolatorPlaysItsCurveInGameTime()
+        {
+            ObvobexInterpolator interpolator = new GameObject("Thing").AddComponent<ObvobexInterpolator>();
+            interpolator.curve = new AnimationCurve(new Keyframe(0, 0) { outTangent = 5 }, new Keyframe(2, 10) { inTangent = 5 });
+            Time.timeScale = 0.5f;
+            interpolator.EvaluateAutomatically();
+            TestHost.Frames(12, 0.25f);
+            Assert.Equal(7.5f, interpolator.EvaluateAutomatically(), 3);
         }
 
         // MovingPath orders its Gizmo children by their names "0".."n-1"; DanceDraggableWidget runs along
@@ -471,6 +493,16 @@ namespace Game.Tests
             Assert.Equal(new[] { "value info", "answer:  42", "combo:  12" }, GUI.texts.GetRange(2, 3).ToArray());
             TestHost.Frames(35, 1f);
             Assert.Equal(new[] { "value info", "answer:  42", "combo:  12" }, GUI.texts);
+        }
+
+        // Watched values not yet set show empty, and the window goes on drawing.
+        [Fact]
+        public void DebugWindowShowsUnsetValues()
+        {
+            TDebug.Msg.AddInfo(null, "player");
+            TDebug.Msg.AddMap("target", null);
+            TestHost.Frames(1);
+            Assert.Equal(new[] { "value info", "player:  ", "target:  " }, GUI.texts);
         }
 
         // The Dance scene's debug panel (DanceTest): it shows LoadManager's settings, its button shows the
