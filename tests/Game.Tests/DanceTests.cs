@@ -469,7 +469,7 @@ namespace Game.Tests
         public void ChartColoursAreReadAsBytes()
         {
             NotesParser parser = new NotesParser();
-            parser.LoadConfigFile(Temp(Chart("96,96,1000,1,2") + "\n[Colours]\nCombo1 : 255,128,0\n"), "");
+            parser.LoadConfigFile(Temp("osu file format v7\n\n[Colours]\nCombo1 : 255,128,0\n"), "");
             Assert.Equal(new Color(1f, 128f / 255f, 0f), parser.GetNodeContent("Colours").GetColorValueByKey("Combo1"));
         }
 
