@@ -777,7 +777,7 @@ public class CEDataManager
 
     /// <summary>
     /// The score label travels toward a target shifted left by half of the width beyond 960 pixels.
-    /// The "X count" label and its sprite are added only for chains longer than 3. Counts of 9 or
+    /// The "X count" label and its sprite are added only for chains longer than 3. Counts of 10 or
     /// more get a wider sprite offset to fit two digits.
     /// </summary>
     void HandleScoreTip(int linkedScore, int count)
@@ -816,7 +816,7 @@ public class CEDataManager
 
             viewPort.y -= 7;
             float flagX = 0;
-            if (count < 9)
+            if (count < 10)
             {
                flagX = 47.0f;
                viewPort.x += 47.0f;

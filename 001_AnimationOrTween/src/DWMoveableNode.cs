@@ -146,6 +146,7 @@ public class DWMoveableNode : DanceWidget {
 			
 			tweenRotation = revertSprite.AddComponent<TweenRotation>();
 			tweenRotation.style = UITweener.Style.PingPong;
+			tweenRotation.from = revertSprite.transform.localRotation.eulerAngles;
 			tweenRotation.to = tweenRotation.from + new Vector3(0, 0, 10);
 			tweenRotation.duration = 1;
 		} 
@@ -252,8 +253,8 @@ public class DWMoveableNode : DanceWidget {
 				bool touchBgein = Input.GetMouseButtonDown(0);
 				bool touchEnded = Input.GetMouseButtonUp(0);
 				// While paused (timeScale 0) this branch is still entered, but nothing happens
-				// unless a button went down or up this frame.
-				if(touchBgein || touchEnded || Time.timeScale == 0) {
+				// unless a button went down or up this frame; while it is held, the hold follows it.
+				if(touchBgein || touchEnded || Time.timeScale == 0 || Input.GetMouseButton(0)) {
 					if(touchBgein) {
 						if(!isTouchBegined && checkTouchPositionNearbyNode((Vector2)Input.mousePosition)) {
 							touchBegan();
@@ -269,6 +270,8 @@ public class DWMoveableNode : DanceWidget {
 						
 					} else if(touchEnded) {
 						touchEnd(checkTouchPositionNearbyNode((Vector2)Input.mousePosition));
+					} else if(isTouchBegined && Input.GetMouseButton(0)) {
+						touchMove(checkTouchPositionNearbyNode((Vector2)Input.mousePosition));
 					}
 				}
 			}

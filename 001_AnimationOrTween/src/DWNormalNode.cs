@@ -119,6 +119,7 @@ public class DWNormalNode : DanceWidget {
 		while(runningTs.Count > 0) {
 			TweenScale tsa = runningTs.Dequeue();
 			tsa.gameObject.active = false;
+			idledScalingSprites.Add(tsa.gameObject);
 		}
 		while(playQeuen.Count > 0) {
 			playQeuen.Dequeue();

@@ -73,13 +73,13 @@ public class TipsLabel : TipAnimationHelper
 	{
 		// Calls AddComponent every time, so this should only be called once per label.
 		this.gameObject.AddComponent<Animation>();
-		this.animation.AddClip(_waveTipsMoveAnimation, "WaveTipsMoveAnimation");
+		this.animation.AddClip((AnimationClip)Instantiate(_waveTipsMoveAnimation), "WaveTipsMoveAnimation");
 		// The event at the clip's end destroys the label when the wave tip animation finishes.
 		AnimationEvent Endevent = new AnimationEvent();
 		Endevent.time = this.animation["WaveTipsMoveAnimation"].clip.length;
 		Endevent.functionName = "DestroyTipsLabel";
 		Endevent.messageOptions = SendMessageOptions.DontRequireReceiver;
-		// AddEvent changes the shared clip asset, so events can pile up over repeated calls.
+		// AddEvent changes the clip, so the label adds it to its own copy (AddClip above), not to the shared asset.
 		this.animation["WaveTipsMoveAnimation"].clip.AddEvent(Endevent);
 		this.animation.Play("WaveTipsMoveAnimation");
 	}

@@ -288,6 +288,24 @@ namespace Game.Tests
             Assert.Empty(dm.producedSpheres);
         }
 
+        // Two tip labels of one prefab play the wave move clip: each ends once and gives its score once.
+        [Fact]
+        public void EachWaveTipLabelGivesItsScoreOnce()
+        {
+            MainTriggerController game = Load<MainTriggerController>("SphereLinkGame");
+            game.tipsLabelPref.GetComponent<TipsLabel>()._waveTipsMoveAnimation = new AnimationClip { name = "WaveTipsMove", length = 0.5f };
+            List<int> given = new List<int>();
+            foreach (int score in new[] { 100, 200 })
+            {
+                TipsLabel label = ((GUIText)Object.Instantiate(game.tipsLabelPref)).GetComponent<TipsLabel>();
+                label.showScore = score;
+                label.tipLabelDisAppearDelegate = given.Add;
+                label.AnimationMoveToLeft();
+            }
+            TestHost.Frames(30);
+            Assert.Equal(new[] { 100, 200 }, given.OrderBy(s => s));
+        }
+
         // The sphere under the finger is the hit collider's parent, or the hit object itself when it
         // has none (a sphere whose collider sits on itself).
         [Fact]
