@@ -116,8 +116,9 @@ public class MainTriggerController : MonoBehaviour {
 			return;
 
 		// The first wave after a resume waits only the rest of the interval that was interrupted,
-		// so the timing stays steady.
-		LaunchWave(_dataManager.launchWaveIntervalTime - _dataManager.pauseLanchedTime, _dataManager.launchWaveIntervalTime);
+		// so the timing stays steady; once the time is up no wave comes again.
+		if(! _dataManager.willGameOver)
+			LaunchWave(_dataManager.launchWaveIntervalTime - _dataManager.pauseLanchedTime, _dataManager.launchWaveIntervalTime);
 		Destroy(_pauseAndResumePanel);
 
 		UISlicedSprite sprite = pauseButton.transform.FindChild("Background").gameObject.GetComponent<UISlicedSprite>();
@@ -611,8 +612,8 @@ public class MainTriggerController : MonoBehaviour {
 					if(baseSphere.speed < otherBaseSphere.speed && requiredWide <= theBottomEdgeOfImpact*theBottomEdgeOfImpact)
 					{
 						float x = -Mathf.Abs(baseSphere.speed+otherBaseSphere.speed)*0.5f;
-						baseSphere.speed = x * 1.05f;
-						otherBaseSphere.speed = x * 0.95f;
+						baseSphere.speed = x * 0.95f;
+						otherBaseSphere.speed = x * 1.05f;
 					}else{
 						float factor = _xAccelerationFactor/requiredWide;
 						baseSphere.speed += factor * otherRadius;

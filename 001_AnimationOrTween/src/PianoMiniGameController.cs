@@ -490,8 +490,13 @@ public class PianoMiniGameController : MonoBehaviour {
 						// load next
 						currentIndex++;
 						firedCount = 0;
+						// Rests after the last notes need no key: the song ends with its last notes.
+						while (currentIndex < song.Count && System.Array.TrueForAll(song[currentIndex], x => x == null)) {
+							currentIndex++;
+						}
 						if (currentIndex >= song.Count) {
 							errorFlag = false;
+							enableButton(false);
 							timerPauseFlag = true;
                             timeProgress.gameObject.SetActiveRecursively(false);
 							Invoke("LoadNext", 0.5f);

@@ -170,7 +170,7 @@ public class QuestionGameController : MonoBehaviour {
                 timeProgress.sliderValue -= Time.deltaTime / levelTime;
 						
 				// time remains 1/3 alert color
-				if (timeProgress.sliderValue < 1f / (levelTime/3)) {
+				if (timeProgress.sliderValue < 1f / 3) {
 					Color tmp = timeProgress.foreground.GetComponent<UISprite>().color;
 					tmp.g -= Time.deltaTime * 3 / levelTime;
 					tmp.b -= Time.deltaTime * 3 / levelTime;

@@ -135,8 +135,9 @@ public class TeachControl : MonoBehaviour {
 			else if(teachIndex == 14){
 			}
 			else if(teachIndex == 15 || teachIndex == 17){
-				// Skips straight to 18 on click; ActivePanel would otherwise stop at 16 or 18.
-				teachIndex = 18;
+				// Skips straight to 18 on click: ActivePanel moves on from 17 and shows panel 18.
+				teachIndex = 17;
+				ActivePanel();
 			}
 			else if(teachIndex == 16){
 			}

@@ -84,6 +84,19 @@ namespace Game.Tests
             Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
         }
 
+        // Once the last note is played the keys are off until the next song: a key pressed then is ignored.
+        [Fact]
+        public void AKeyPressedAfterTheLastNoteWaitsForTheNextSong()
+        {
+            PianoMiniGameController piano = Load<PianoMiniGameController>("PianoMiniGame");
+            PlayerTurn(piano);
+            Host.Tap("Key0"); Host.Tap("Key1"); Host.Tap("Key2");
+            Host.Tap("Key0");
+            PlayerTurn(piano);
+            Assert.Equal(3, Lives(piano.lifeSprite));
+            Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        }
+
         // A chord needs all its keys: one key alone fails it after half a second; the count of pressed
         // notes then starts again, so the next song (a note, then a chord of two keys) clears.
         [Fact]
@@ -106,6 +119,24 @@ namespace Game.Tests
             PlayerTurn(piano);
             Assert.Equal(2, Lives(piano.lifeSprite));
             Assert.Equal(1, log.Count(l => l == "~ErrorOccured"));
+        }
+
+        // A song that ends with a rest is cleared with its last note.
+        [Fact]
+        public void ASongEndingWithARestClearsWithItsLastNote()
+        {
+            songs = Path.Combine(Path.GetTempPath(), "minigames-" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(songs, "StreamingAssets", "PianoSongs");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "test1.txt"), "C4 ;    ;    ;\nrest\n");
+            File.WriteAllText(Path.Combine(dir, "test2.txt"), "   ; E4 ;    ;\n");
+            Application.dataPath = songs;
+            PianoMiniGameController piano = Load<PianoMiniGameController>("PianoMiniGame");
+            PlayerTurn(piano);
+            Host.Tap("Key0");
+            PlayerTurn(piano);
+            Assert.Equal(3, Lives(piano.lifeSprite));
+            Assert.DoesNotContain("~ErrorOccured", log);
         }
 
         // One step per line, one column per key: a note where a column has text, a chord where several
@@ -286,6 +317,40 @@ namespace Game.Tests
             Assert.Equal(20f, dm.levelTime);
             Assert.Equal("2", game.levelLabel.text);
             Assert.Empty(dm.producedSpheres);
+        }
+
+        // Two spheres that overlap and close in are pushed apart: the left one gets the larger leftward
+        // speed, whichever of the two comes first.
+        [Fact]
+        public void TwoClosingSpheresArePushedApart()
+        {
+            MainTriggerController game = Load<MainTriggerController>("SphereLinkGame");
+            CEDataManager dm = Data(game);
+            BaseSphere right = dm.CreateBatchSphere(game.baseSpherePref).GetComponent<BaseSphere>();
+            BaseSphere left = dm.CreateBatchSphere(game.baseSpherePref).GetComponent<BaseSphere>();
+            right.transform.position = new Vector3(1, -2, 18);
+            left.transform.position = new Vector3(0, -2, 18);
+            right.speed = -6f;
+            left.speed = -4f;
+            game.SendMessage("RepulsionInAllSpheres");
+            Assert.Equal(-4.75f, right.speed, 3);
+            Assert.Equal(-5.25f, left.speed, 3);
+        }
+
+        // A pause and a resume in the three seconds between the time's end and the end panel launch no
+        // more waves.
+        [Fact]
+        public void APauseAfterTheTimeIsUpLaunchesNoMoreWaves()
+        {
+            MainTriggerController game = Load<MainTriggerController>("SphereLinkGame");
+            CEDataManager dm = Data(game);
+            dm.levelTime = 0.5f;
+            Until(() => dm.willGameOver);
+            Host.Tap("PauseButton");
+            Host.Tap("ResumeButton");
+            TestHost.Frames(1);
+            Assert.False(game.IsInvoking("LaunchSphere"));
+            Assert.Null(GameObject.Find("PauseAndResumePanel(Clone)"));
         }
 
         // The sphere under the finger is the hit collider's parent, or the hit object itself when it
