@@ -184,6 +184,7 @@ public class AvataBuildingCtrl : MonoBehaviour {
 				sexSelObj.transform.position 	= dressingRoomSexObjPos;
 				sexSelObj.transform.eulerAngles	= dressingRoomSexObjRot;
 				m_isInDressingRoom = true;
+				m_lockShowHead = false;
 				Debug.Log("notify dressing room loading done!");
 			};
 		}
@@ -251,6 +252,8 @@ public class AvataBuildingCtrl : MonoBehaviour {
 		
 		Player3DModelGenareator script = DefaultBoy.GetComponent<Player3DModelGenareator>();
 		Player3DModelGenareator script1 = DefaultGirl.GetComponent<Player3DModelGenareator>();
+		removeFinishHandlers(script);
+		removeFinishHandlers(script1);
 		
 		if (paaaa != null) { 
 			paaaa.SetActive(true);
@@ -362,8 +365,7 @@ public class AvataBuildingCtrl : MonoBehaviour {
 		if (str.StartsWith("man")) {
 			if (go.GetComponent<Player3DModelGenareator>().Character != null) {
 				go.GetComponent<Player3DModelGenareator>().ChangeCharacter("man|" + str);
-				// The handler is added on every call and never removed here, so repeated
-				// initAvatar calls stack duplicate callbacks on the same event.
+				// initAvatar takes off the handlers of an earlier call, so only this one runs.
 				go.GetComponent<Player3DModelGenareator>().OnUpdateElementFinished += dealWithFinishBoy;
 			} else {
 				go.GetComponent<Player3DModelGenareator>().OnCharacterFinished +=dealWithFinishBoy;
@@ -417,6 +419,14 @@ public class AvataBuildingCtrl : MonoBehaviour {
 		on_sex_sel_created_girl ();
 		setToIdle();
 		setCharacterAvatar(DefaultGirl);
+	}
+	
+	// Takes this class's finish handlers off a slot, so a new initAvatar runs only its own.
+	private void removeFinishHandlers(Player3DModelGenareator g) {
+		foreach (System.Action h in new System.Action[] { dealWithFinishBoy, dealWithFinishGirl, dealWithFinishBoy2, dealWithFinishGirl2 }) {
+			g.OnCharacterFinished -= h;
+			g.OnUpdateElementFinished -= h;
+		}
 	}
 	
 	private void createCharSingleAvatar(string str){
@@ -627,7 +637,7 @@ public class AvataBuildingCtrl : MonoBehaviour {
 		if (curAvatar == null) return;
 		
 		last_color = amount;
-		float a = float.Parse(amount);
+		float a = float.Parse(amount, System.Globalization.CultureInfo.InvariantCulture);
 		Transform tran = curAvatar.transform.FindChild ("Mimi");
 		
 		if (tran != null) {

@@ -58,7 +58,11 @@ public class InputController : MonoBehaviour
 			{
 				if (Raycast(Input.mousePosition, ref lastHit))
 				{
-					lastBuilding = GetBuildingFromParent(lastHit.collider.gameObject);
+					ClickableBuilding building = GetBuildingFromParent(lastHit.collider.gameObject);
+					// A release away from the pressed building releases that one, unclicked.
+					if(released && building != lastBuilding)
+						resetBuilding();
+					lastBuilding = building;
 					if(lastBuilding != null)
 					{
 						if(pressed)

@@ -40,10 +40,13 @@ public class PlayIdleAnimation : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// m_charactor stays null until the idle coroutine has found a character.
+	/// m_charactor stays null until the idle coroutine has found a character; then there is no
+	/// animation to stop.
 	/// </summary>
 	public void StopIdleAnim(){
-		m_charactor.animation.Stop();
+		if(m_charactor != null){
+			m_charactor.animation.Stop();
+		}
 		StopAllCoroutines();
 	}
 }

@@ -175,8 +175,9 @@ public class UIKitAdapter : MyUIKit {
 	}
 	
 	public static void onResetBuilding(){
-		// Unlike the other methods this one does not check javaObject for null.
-		javaObject.Call("broadcastUnityMsg", new object[]{"onResetBuilding"});
+		if(javaObject!=null){
+			javaObject.Call("broadcastUnityMsg", new object[]{"onResetBuilding"});
+		}
 	}
 	
 	public static void onLoadCharacterFinished(){

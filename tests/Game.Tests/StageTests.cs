@@ -1,6 +1,7 @@
 // Tests of the stage and avatar scenes: login, dressing room, city, training room, studio, pose showcase, the app-driven stage and the update/loading UI, run from the player's builders with the native app's messages; then the stage database lines, UpdateBuildingState's states and the avatar config strings.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using com.welsadex.westar.game.model.unity;
 using Player;
 using UnityEngine;
@@ -102,6 +103,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnceTheDressingRoomsStageIsLoadedTheHeadViewFramesTheHead()
+        {
+            Host.Send("UIKitAdapter.loadLevel(DressingRoomScene@night)");
+            TestHost.Frames(10);
+            Host.Send("AvataBuilding.ShowHead()");
+            TestHost.Near(new Vector3(0.65f, -0.11f, 1.42f), TestHost.Find<AvataBuildingCtrl>().offsetNode.transform.localPosition);
+        }
+
+        [Fact]
+        public void TheGreyScaleReadsTheSameOnADeviceWithADecimalComma()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                TestHost.Load("DressingRoomScene");
+                Host.Send("AvataBuilding.initAvatar(" + Man + ")");
+                TestHost.Frames(3);
+                Host.Send("AvataBuilding.change_avata_node_name()");
+                Material skin = TestHost.Find<AvataBuildingCtrl>().DefaultBoy.transform.Find("Mimi").GetComponent<SkinnedMeshRenderer>().sharedMaterials[0];
+                Assert.Equal(1f, TestHost.Field<Dictionary<string, float>>(skin, "floats")["_GrayScale"]);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void ACityTapTellsTheAppTheBuildingTheWorkBarFillsAndADragMovesTheCameraWithinItsLimits()
         {
             TestHost.Load("sce_japan");
@@ -136,6 +166,29 @@ namespace Game.Tests
             Assert.Equal(3f, cam.position.x, 3);
             Touch(320, 650, TouchPhase.Ended);
             Assert.DoesNotContain("broadcastUnityMsg(onBuildingClick, 0)", Calls);
+        }
+
+        [Fact]
+        public void AMouseReleaseOverAnotherBuildingReleasesThePressedOne()
+        {
+            Application.platform = RuntimePlatform.WindowsEditor;
+            TestHost.Load("sce_japan");
+            // The camera's own drag would release the building on the next frame.
+            TestHost.Find<CameraMoveByFinger>().enabled = false;
+            GameObject highlight = GameObject.Find("Building1").transform.Find("Highlight").gameObject;
+            Input.SetMouse(new Vector3(480, 320), true);
+            TestHost.Frames(1);
+            Assert.True(highlight.active);
+            Input.SetMouse(new Vector3(300, 320), false);
+            TestHost.Frames(1);
+            Assert.False(highlight.active);
+        }
+
+        [Fact]
+        public void ABuildingResetWithoutTheNativeAppDoesNothing()
+        {
+            TestHost.Start(RuntimePlatform.WindowsEditor);
+            Assert.Null(Record.Exception(UIKitAdapter.onResetBuilding));
         }
 
         [Fact]
@@ -405,6 +458,18 @@ namespace Game.Tests
             AvataBuildingCtrl ctrl = TestHost.Find<AvataBuildingCtrl>();
             Func<GameObject, string> slot = go => go.GetComponent<Player3DModelGenareator>().Character == null ? "-" : go.GetComponent<Player3DModelGenareator>().Character.name;
             Assert.Equal(expected, slot(ctrl.DefaultBoy) + "," + slot(ctrl.DefaultGirl));
+        }
+
+        [Fact]
+        public void EachInitAvatarRunsOnlyItsOwnFinish()
+        {
+            TestHost.Load("DressingRoomScene");
+            for (int i = 0; i < 3; i++)
+            {
+                Host.Send("AvataBuilding.initAvatar(" + Man + ")");
+                TestHost.Frames(3);
+            }
+            Assert.Equal(3, Calls.FindAll(c => c == "broadcastUnityMsg(onAvataLoaded)").Count);
         }
     }
 }
