@@ -70,7 +70,7 @@ public class ContentHitObjects:ContentValue
 										this.mHitObjectsValues.AddPoint (int.Parse (pointTemp [0]), int.Parse (pointTemp [1]));
 										this.mHitObjectsValues.mLineType = HitObjectsValues.LineType.LineType_L;
 										this.mHitObjectsValues.MakePointsLine ();
-								} else if (pointStr.Length == 3) {
+								} else if (pointStr.Length == 3 && !pointStr [0].Equals ("B")) {
 										
 										//point的个数不超过三个，可以认为是一种圆
 										for (int i=1; i<pointStr.Length; i++) {
@@ -87,7 +87,7 @@ public class ContentHitObjects:ContentValue
 												this.mHitObjectsValues.MakePointsArc ();
 										}
 					
-								} else if (pointStr.Length > 3) {
+								} else if (pointStr.Length >= 3) {
 										for (int i=1; i<pointStr.Length; i++) {
 												string[] pointTemp = pointStr [i].Split (':');
 												if (pointTemp != null && pointTemp.Length == 2) {
@@ -101,7 +101,7 @@ public class ContentHitObjects:ContentValue
 			
 						//slider的距离和重复次数
 						this.mHitObjectsValues.mRepeatTimes = int.Parse (dataArray [6]);
-						this.mHitObjectsValues.mSliderLength = float.Parse (dataArray [7]);
+						this.mHitObjectsValues.mSliderLength = float.Parse (dataArray [7], System.Globalization.CultureInfo.InvariantCulture);
 			
 				}
 		}

@@ -74,15 +74,16 @@ public class DrawGraphics
         {
             v3point = v3point + v3Segments;
             float iLength = Vector3.Distance(endPoint, v3point);
-            // Keep stepping while more than one step remains to the end; the last stepped point
-            // and then the exact end point are appended, so the final gap is at most one step.
+            // Keep stepping while more than one step remains to the end; the last stepped point,
+            // unless a first step longer than the line passed the end, and then the exact end
+            // point are appended, so the final gap is at most one step.
             if (iLength > iTotalLength)
             {
                 listPoints.Add(v3point);
             }
             else
             {
-                listPoints.Add(v3point);
+                if (Vector3.Dot(endPoint - v3point, v3Segments) >= 0) listPoints.Add(v3point);
                 listPoints.Add(endPoint);
                 break;
             }
@@ -122,7 +123,7 @@ public class DrawGraphics
             }
             else
             {
-                listPoints.Add(v3point);
+                if (Vector3.Dot(endPoint - v3point, v3Segments) >= 0) listPoints.Add(v3point);
                 listPoints.Add(endPoint);
                 break;
             }
@@ -176,7 +177,7 @@ public class DrawGraphics
                 }
                 else
                 {
-                    listPoints.Add(v3point);
+                    if (Vector3.Dot(arrayV3Points[iVertex + 1] - v3point, v3Segments) >= 0) listPoints.Add(v3point);
                     listPoints.Add(arrayV3Points[iVertex + 1]);
                     break;
                 }
@@ -219,7 +220,7 @@ public class DrawGraphics
                 }
                 else
                 {
-                    listPoints.Add(v3point);
+                    if (Vector3.Dot(arrayV3Points[iVertex + 1] - v3point, v3Segments) >= 0) listPoints.Add(v3point);
                     listPoints.Add(arrayV3Points[iVertex + 1]);
                     break;
                 }
@@ -246,9 +247,9 @@ public class DrawGraphics
     private static Vector3 CubeBezier(Vector3 s, Vector3 st, Vector3 end, Vector3 endTangent, float t)
     {
         float rt = 1 - t;
-        // Cubic Bernstein form with s and endTangent as the curve ends and st and end as the two
-        // inner control points; t=0 gives s, t=1 gives endTangent.
-        Vector3 rst = s * rt * rt * rt + 3 * st * rt * rt * t + 3 * end * rt * t * t + endTangent * t * t * t;
+        // Cubic Bernstein form with s and end as the curve ends and st and endTangent as the two
+        // inner control points; t=0 gives s, t=1 gives end.
+        Vector3 rst = s * rt * rt * rt + 3 * st * rt * rt * t + 3 * endTangent * rt * t * t + end * t * t * t;
         return rst;
     }
     /// <summary>
@@ -359,18 +360,17 @@ public class DrawGraphics
     /// <returns></returns>
     static float GroupSort(int n, int k)
     {
-        int n1 = jie_cheng(n);
-        int n2 = jie_cheng(k) * jie_cheng(n - k);
-        // Integer division, exact for binomials; int factorials overflow above 12!, so more than
-        // 13 control points give wrong weights.
-        return n1 / n2;
+        double n1 = jie_cheng(n);
+        double n2 = jie_cheng(k) * jie_cheng(n - k);
+        // Factorials in double, so a curve with more than 13 control points keeps its weights.
+        return (float)(n1 / n2);
     }
     /// <summary>
-    /// Factorial of i in int; returns 1 for 0 or negative input.
+    /// Factorial of i in double; returns 1 for 0 or negative input.
     /// </summary>
-    static int jie_cheng(int i)
+    static double jie_cheng(int i)
     {
-        int n = 1;
+        double n = 1;
         for (int j = 1; j <= i; j++)
         {
             n = n * j;
@@ -581,9 +581,8 @@ public class DrawGraphics
     public static float GetArcLength(Circle circle, Vector2 vector2Point1, Vector2 vector2Point3)
     {
         float radian = GetRadian(circle, vector2Point1, vector2Point3);
-        // Multiplies the radian angle by the full circumference, so the result is 2*PI times the
-        // usual arc length r*angle.
-        float arcLength = 2 * Mathf.PI * circle.mRadius * radian;
+        // Arc length r*angle.
+        float arcLength = circle.mRadius * radian;
         return arcLength;
     }
 
@@ -595,8 +594,8 @@ public class DrawGraphics
     /// <returns></returns>
     public static float GetArcLength(Circle circle, float radian)
     {
-        // Same 2*PI factor as the other overload: radius 1 and PI radians give 2*PI*PI.
-        float arcLength = 2 * Mathf.PI * circle.mRadius * radian;
+        // Radius 1 and PI radians give PI.
+        float arcLength = circle.mRadius * radian;
         return arcLength;
     }
 

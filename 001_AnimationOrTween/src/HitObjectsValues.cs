@@ -87,8 +87,7 @@ public class HitObjectsValues : StringValue{
     }
 
     public void MakePointsSlider(){
-        // Needs more than 3 control points, unlike the arc and Catmull-Rom paths that accept 3.
-        if(mListOrigPoints!=null && mListOrigPoints.Count > 3){
+        if(mListOrigPoints!=null && mListOrigPoints.Count >= 3){
             mArrayMakePoints = DrawGraphics.DrawBezier(mListFilePoints,100);
             mArrayMakePoints = MyUtil.OsuTransformNguiV3( mArrayMakePoints );
         }
@@ -160,13 +159,13 @@ public class HitObjectsValues : StringValue{
     }
 
     /// <summary>
-    /// Tests whether the three points lie on a line by comparing x and y ratios about the middle
-    /// point.
+    /// Tests whether the three points lie on a line by cross-multiplying the outer points' x and y
+    /// offsets from the middle point, so upright and level lines count too.
     /// </summary>
     public bool checkIsPointsLine(){
         if(mListOrigPoints!=null && mListOrigPoints.Count == 3){
-            float def_x = (mListFilePoints[2].x - mListFilePoints[1].x) / (mListFilePoints[0].x - mListFilePoints[1].x);
-            float def_y = (mListFilePoints[2].y - mListFilePoints[1].y) / (mListFilePoints[0].y - mListFilePoints[1].y);
+            float def_x = (mListFilePoints[2].x - mListFilePoints[1].x) * (mListFilePoints[0].y - mListFilePoints[1].y);
+            float def_y = (mListFilePoints[2].y - mListFilePoints[1].y) * (mListFilePoints[0].x - mListFilePoints[1].x);
             if(def_x == def_y){
                 return true;
             }

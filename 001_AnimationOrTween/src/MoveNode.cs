@@ -114,7 +114,7 @@ public class MoveNode : BaseNode
             {
                 if (Input.GetMouseButtonUp(0) && !LoadManager.isAutoPlay)
                 {
-                    AlertScore(DanceResult.miss, movePoint.transform.position);
+                    AlertScore(moveOverTime-musicController.audioSource.time < releaseErrorTime ? clickResult : DanceResult.miss, movePoint.transform.position);
                     moveState = MoveState.MoveOut;
                 }
                 moveDis = 6;

@@ -144,7 +144,7 @@ public class NodeContent
 		{
 				string str = GetStringValueByKey (key);
 				if (str != null && str.Length > 0) {
-						return float.Parse (str);
+						return float.Parse (str, System.Globalization.CultureInfo.InvariantCulture);
 				}
 				return 0;
 		}

@@ -26,9 +26,9 @@ public class TimingPointsValues : StringValue {
     public void SetValues(string[] vs){
         if(vs.Length == 8){
             // The time is parsed as float and truncated, so "1500.7" gives 1500.
-            mTimeOffset = (long)float.Parse(vs[0]);
+            mTimeOffset = (long)float.Parse(vs[0], System.Globalization.CultureInfo.InvariantCulture);
 
-            mBMP = float.Parse(vs[1]);
+            mBMP = float.Parse(vs[1], System.Globalization.CultureInfo.InvariantCulture);
             mBeatNum = int.Parse(vs[2]);
 
             mSoundSample = this.GetSoundSample( int.Parse(vs[3]) );

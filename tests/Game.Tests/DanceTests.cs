@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using com.welsadex.westar.game.model.unity;
 using Player;
@@ -464,6 +465,23 @@ namespace Game.Tests
             Assert.Equal(8000, music.ClimaxValues[0].mValues2);
         }
 
+        // A slider's path keeps within the box of its points: a bezier with two control points is no arc, three points on
+        // an upright line are a line, and a bezier of fifteen points keeps its weights.
+        [Theory]
+        [InlineData("0,0,1000,2,0,B|0:100|100:100,1,140", HitObjectsValues.LineType.LineType_B)]
+        [InlineData("0,0,1000,2,0,P|0:50|0:100,1,100", HitObjectsValues.LineType.LineType_L)]
+        [InlineData("0,100,1000,2,0,B|10:100|20:100|30:100|40:100|50:100|60:100|70:100|80:100|90:100|100:100|110:100|120:100|130:100|140:100,1,140",
+            HitObjectsValues.LineType.LineType_B)]
+        public void ASliderPathKeepsWithinItsPoints(string hitObject, HitObjectsValues.LineType type)
+        {
+            HitObjectsValues slider = Parse(Chart(hitObject), Info).HitObjectsValues[0];
+            Assert.Equal(type, slider.mLineType);
+            Vector3 min = slider.mListOrigPoints[0], max = min;
+            foreach (Vector3 p in slider.mListOrigPoints) { min = Vector3.Min(min, p); max = Vector3.Max(max, p); }
+            foreach (Vector3 p in slider.mArrayMakePoints)
+                Assert.True(p.x >= min.x - 1e-3f && p.x <= max.x + 1e-3f && p.y >= min.y - 1e-3f && p.y <= max.y + 1e-3f, p + " is off " + min + "-" + max);
+        }
+
         // A slider's time: its length at the beat of the red point before it, scaled by a green point after that; the tick
         // period is one beat whatever the repeats.
         [Fact]
@@ -473,6 +491,37 @@ namespace Game.Tests
             Music music = Parse(Chart("0,0,500,2,0,L|140:0,2,140\n0,0,1500,2,0,L|140:0,1,140\n0,0,3500,2,0,L|140:0,1,140", timing), Info);
             Assert.Equal(new long[] { 1000, 250, 400 }, music.HitObjectsValues.ConvertAll(n => n.mMoveTime).ToArray());
             Assert.Equal(new[] { 0.5f, 0.25f, 0.4f }, music.HitObjectsValues.ConvertAll(n => (float)Math.Round(n.mTickTime, 3)).ToArray());
+        }
+
+        // On a comma-decimal locale the chart's decimals keep their meaning: beat 437.5, length 140.0 and multiplier 1.4.
+        [Fact]
+        public void SliderTimesDoNotFollowTheLocale()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Music music = Parse(Chart("0,0,500,2,0,L|140:0,1,140.0", "0,437.5,4,1,0,70,1,0"), Info);
+                Assert.Equal(437, music.HitObjectsValues[0].mMoveTime);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
+        }
+
+        // The drawing helpers that no chart uses: a step longer than a line or a polyline's segment adds no vertex past
+        // its end, the four-point bezier ends on its end point, and an arc's length is radius times angle.
+        [Fact]
+        public void TheDrawingHelpersKeepToTheirPoints()
+        {
+            LineRenderer line = new GameObject("Line").AddComponent<LineRenderer>();
+            DrawGraphics.DrawLine(line, Vector3.zero, Vector3.right, 0.1f, 0.1f, 2f);
+            Assert.Equal(new[] { 0f, 1f }, Array.ConvertAll(line.points, p => p.x));
+            DrawGraphics.DrawPolyLine(line, new[] { Vector3.zero, Vector3.right * 4, Vector3.right * 5 }, 0.1f, 0.1f, 2f);
+            Assert.Equal(new[] { 0f, 2f, 4f, 5f }, Array.ConvertAll(line.points, p => p.x));
+            Vector3[] curve = DrawGraphics.DrawBezier(Vector3.zero, Vector3.up, Vector3.right * 3, Vector3.right * 3 + Vector3.up, 10);
+            TestHost.Near(Vector3.right * 3, curve[10]);
+            DrawGraphics.Circle circle = new DrawGraphics.Circle { mRadius = 2f };
+            Assert.Equal(2f * Mathf.PI, DrawGraphics.GetArcLength(circle, Mathf.PI), 4);
+            Assert.Equal(2f * Mathf.PI / 3f, DrawGraphics.GetArcLength(circle, Vector2.zero, new Vector2(2f, 0f)), 4);
         }
 
         // A chart without one of its sections: [Difficulty] and [Events] may be left out, the others are needed.
