@@ -51,7 +51,7 @@ public class LoadPlayerModel : LoadBase {
 		yield return referenceMono.StartCoroutine(LoadDataBase());
 		allPlayersBase = new GameObject[charactersInfo.Length]; 
 		for (int i = 0; i < charactersInfo.Length; i++) {
-            // An empty entry leaves that slot in allPlayersBase null.
+            // An empty entry, or a base bundle that fails to load, leaves that slot in allPlayersBase null.
             if (string.IsNullOrEmpty(charactersInfo[i])) continue;
 
 			string fileName = charactersInfo [i].Split ('|') [0] + "_characterbase.assetbundle";
@@ -80,6 +80,12 @@ public class LoadPlayerModel : LoadBase {
                 
                 yield return 0;
             }
+            if (!www.isDone || !string.IsNullOrEmpty(www.error))
+            {
+                Debug.Log(www.error);
+                Debug.Log(filePath);
+                continue;
+            }
 			GameObject go = (GameObject)Object.Instantiate(www.assetBundle.Load("characterbase"));
             www.assetBundle.Unload(false);
             www = null;
@@ -94,9 +100,9 @@ public class LoadPlayerModel : LoadBase {
         {
             for (int i = 0; i < charactersInfo.Length; i++)
             {
-                // An empty base slot must be skipped here too, because allPlayersBase[i] is null
-                // for it.
-                if (string.IsNullOrEmpty(charactersInfo[i]) || string.IsNullOrEmpty(dancerAnimationIDs[i])) continue;
+                // An empty or failed base slot must be skipped here too, because allPlayersBase[i]
+                // is null for it.
+                if (allPlayersBase[i] == null || string.IsNullOrEmpty(dancerAnimationIDs[i])) continue;
 
                 string fileName = dancerAnimationIDs[i] + "_characterbase.assetbundle";
                 WWW www = new WWW(AssetsDirectory.GetPath(fileName, LoadType.Assetbundles));
@@ -120,10 +126,11 @@ public class LoadPlayerModel : LoadBase {
 
                     yield return 0;
                 }
-                if (!string.IsNullOrEmpty(www.error))
+                if (!www.isDone || !string.IsNullOrEmpty(www.error))
                 {
                     Debug.Log(www.error);
                     Debug.Log(AssetsDirectory.GetPath(fileName, LoadType.Assetbundles));
+                    continue;
                 }
                 GameObject go = (GameObject)Object.Instantiate(www.assetBundle.Load("characterbase"));
                 // Only the startDance and idle clips are copied onto the built dancer. The idle
@@ -146,15 +153,21 @@ public class LoadPlayerModel : LoadBase {
         {
             Debug.Log("elementNeedSkin.count:" + elementNeedSkin.Count);
         }
-		// Builds the database only once; later calls reuse the static map.
+		// Builds the database only once; later calls reuse the static map. The map is set only once
+		// it is complete, so a call during another's download, or after a failed one, loads it itself.
 		if(elementNeedSkin == null){
-			elementNeedSkin = new Dictionary<string, string[]>();
+			Dictionary<string, string[]> needSkin = new Dictionary<string, string[]>();
 			string fileName = "CharacterElementDatabase.assetbundle";
 			
 			WWW www = new WWW(AssetsDirectory.GetPath(fileName, LoadType.Assetbundles));
             Debug.Log("z..LoadDataBase111:" + www.url);
 			yield return www;
             Debug.Log("z..LoadDataBase222");
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                Debug.Log(www.error);
+                yield break;
+            }
 			CharacterElementHolder ceh = (CharacterElementHolder)www.assetBundle.mainAsset;
             Debug.Log("ceh.content.Count:" + ceh.content.Count);
 			foreach(CharacterElement ce in ceh.content){
@@ -168,11 +181,12 @@ public class LoadPlayerModel : LoadBase {
 						if(es[0].Equals(ceParts[3])){
 							string[] value = new string[2]{ce.bundleName, ce.name};
                             Debug.Log("elementNeedSkin cbN:" + ce.bundleName + " cn:" + ce.name);
-							elementNeedSkin[es[0]] = value;
+							needSkin[es[0]] = value;
 						}
 					}
 				}
 			}
+            elementNeedSkin = needSkin;
             www.assetBundle.Unload(false);
             www = null;
 		}
@@ -245,8 +259,8 @@ public class LoadPlayerModel : LoadBase {
 					string key = config[i].Split('_')[0];
                     Debug.Log("key:" + path);
 					// A part whose ID prefix is a key in elementNeedSkin also loads its skin
-					// element into the same combined mesh.
-					if(elementNeedSkin.ContainsKey(key)){
+					// element into the same combined mesh; with no database loaded there is none.
+					if(elementNeedSkin != null && elementNeedSkin.ContainsKey(key)){
 						string fileName1 = elementNeedSkin[key][0];
 						string path1 = AssetsDirectory.GetPath(fileName1, LoadType.Assetbundles);
                         Debug.Log("skinName:" + path1);

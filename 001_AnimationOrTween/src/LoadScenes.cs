@@ -54,8 +54,8 @@ public class LoadScenes : LoadBase
 				var lastTime = Time.time;
 				Debug.Log ("z..LoadDataBase:" + lastTime);
 				// Each wait gets 10 seconds of game time; on the first timeout the request is
-				// started again once, and a second timeout stops waiting and goes on with an
-				// unfinished request.
+				// started again once, and a second timeout stops waiting; an unfinished request
+				// is then skipped like a failed one.
 				while (!www.isDone) {
 						if (Time.time - lastTime >= 10) {
 								Debug.Log ("z..is out of time");	
@@ -70,7 +70,7 @@ public class LoadScenes : LoadBase
 						yield return 0;
 				}
 
-				if (www.error == null) {
+				if (www.isDone && www.error == null) {
 					
 						DictionaryHolder dh = (DictionaryHolder)www.assetBundle.mainAsset;
 						 // Entries run in list order and each object load finishes before the next
@@ -153,8 +153,9 @@ public class LoadScenes : LoadBase
 						yield return 0;
 				}
 
-				if (!String.IsNullOrEmpty (www.error)) {
+				if (!www.isDone || !String.IsNullOrEmpty (www.error)) {
 					Debug.Log ("loadLightmapsFromAssetbundle=" + www.error);
+					yield break;
 				}
 		
 				//get the Texture2D array contained by the asset
@@ -206,6 +207,10 @@ public class LoadScenes : LoadBase
 								}
 						}
 						yield return 0;
+				}
+				if (!www.isDone || !String.IsNullOrEmpty (www.error)) {
+					Debug.Log ("LoadObject=" + www.error);
+					yield break;
 				}
 				
 				AssetBundleRequest request = www.assetBundle.LoadAsync (assetbundleID, typeof(GameObject));		

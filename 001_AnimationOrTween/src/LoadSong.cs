@@ -118,7 +118,7 @@ public class LoadSong : LoadBase {
 						yield return 0;
 				}	
 
-				if (string.IsNullOrEmpty (www.error)) {
+				if (www.isDone && string.IsNullOrEmpty (www.error)) {
 						if (isDevelopmentBuild) {
 								song.audioMusic = (AudioClip)www.GetAudioClip (false, false);
 						} else {
@@ -127,6 +127,7 @@ public class LoadSong : LoadBase {
 
 				} else {
 						Debug.Log(www.error);
+						yield break;
 				}
 				
 				//release resource
@@ -161,7 +162,7 @@ public class LoadSong : LoadBase {
 						yield return 0;
 				}	
 				
-				if (string.IsNullOrEmpty (www.error)) {
+				if (www.isDone && string.IsNullOrEmpty (www.error)) {
 						song.textures [name] = www.texture;
 				} else {
 						Debug.Log ("LoadTexture2D=>not exist :" + AssetsDirectory.GetPath (this.path + imgName, LoadType.Song));

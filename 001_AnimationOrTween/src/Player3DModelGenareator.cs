@@ -226,6 +226,12 @@ public class Player3DModelGenareator : MonoBehaviour {
 		while(!www.isDone){
 			yield return 0;
 		}
+		// A failed download leaves the cache, so a later request downloads it again.
+		if(!string.IsNullOrEmpty(www.error)){
+			Debug.Log(www.error);
+			cachedAccessoryDic.Remove(accessoryID);
+			yield break;
+		}
 		bundle = www.assetBundle;
 		AssetBundleRequest request = bundle.LoadAsync(accessoryID, typeof(GameObject));
 		if(Character != null){

@@ -53,8 +53,8 @@ public class SceneLoader : MonoBehaviour {
 			float lastTime = Time.time;
 			Debug.Log("z..LoadObject:"+lastTime);
 			while(!www.isDone){
-				// After 10 seconds the request is restarted once; a second timeout breaks out and
-				// uses whatever www holds, which may have no bundle.
+				// After 10 seconds the request is restarted once; a second timeout breaks out, and an
+				// unfinished or failed request loads nothing.
 				if(Time.time-lastTime>=10f){
 					Debug.Log("z..is out of time");
 					if(loadCount>0){
@@ -66,6 +66,10 @@ public class SceneLoader : MonoBehaviour {
 					}
 				}
 				yield return 0;
+			}
+			if(!www.isDone || !string.IsNullOrEmpty(www.error)){
+				Debug.Log(www.error);
+				yield break;
 			}
 			assetbundle = www.assetBundle;
 		}
@@ -142,6 +146,10 @@ public class SceneLoader : MonoBehaviour {
 				}
 				yield return 0;
 			}
+			if(!www.isDone || !string.IsNullOrEmpty(www.error)){
+				Debug.Log(www.error);
+				yield break;
+			}
 			assetbundle = www.assetBundle;
 		}
 		Object[] lightmaps = (Object[])assetbundle.LoadAll(typeof(Texture2D));
@@ -191,6 +199,10 @@ public class SceneLoader : MonoBehaviour {
 				yield return 0;
 			}
 			Debug.Log("z..load as data continue");
+			if(!www.isDone || !string.IsNullOrEmpty(www.error)){
+				Debug.Log(www.error);
+				yield break;
+			}
 			assetbundle = www.assetBundle;
 		}
 		DictionaryHolder charList = (DictionaryHolder)assetbundle.mainAsset;

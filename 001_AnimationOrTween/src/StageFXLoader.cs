@@ -35,6 +35,10 @@ public class StageFXLoader : MonoBehaviour {
 		while(!www.isDone){
 			yield return 0;	
 		}
+		if(!string.IsNullOrEmpty(www.error)){
+			Debug.Log(www.error);
+			yield break;
+		}
 		
 		AssetBundleRequest request = www.assetBundle.LoadAsync(assetbundleID,typeof(GameObject));		
 		while(!request.isDone)

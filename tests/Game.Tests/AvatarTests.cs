@@ -60,6 +60,20 @@ namespace Game.Tests
             Assert.Contains("10087_man_hair.assetbundle", LoadedBundles());
         }
 
+        // An accessory whose bundle is missing: the error is logged and the failed download is not kept, so a
+        // later request downloads it again.
+        [Fact]
+        public void AMissingAccessoryIsLoggedAndItsFailedDownloadNotKept()
+        {
+            Player3DModelGenareator avatar = Avatar("Avata");
+            avatar.GeneratorCharacter("man|" + Man.Replace("50020_wing", "50099_wing"));
+            TestHost.Frames(3);
+            Assert.Equal("man", avatar.Character.name);
+            Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+            FieldInfo field = typeof(Player3DModelGenareator).GetField("cachedAccessoryDic", BindingFlags.Static | BindingFlags.NonPublic);
+            Assert.False(((Dictionary<string, WWW>)field.GetValue(null)).ContainsKey("50099_wing_chest_m"));
+        }
+
         [Fact]
         public void ASecondConfigRedressesTheSameCharacterInTheDressingRoomAndTellsTheApp()
         {

@@ -475,6 +475,30 @@ namespace Game.Tests
             Assert.Equal(new[] { 0.5f, 0.25f, 0.4f }, music.HitObjectsValues.ConvertAll(n => (float)Math.Round(n.mTickTime, 3)).ToArray());
         }
 
+        // A song whose audio bundle is missing: the error is logged and its images are still looked for.
+        [Fact]
+        public void ASongWithoutItsAudioBundleLoadsWithoutIt()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "dance-" + Guid.NewGuid().ToString("N"));
+            string song = Path.Combine(data, "StreamingAssets", "Song2", "quiet");
+            Directory.CreateDirectory(song);
+            File.WriteAllText(Path.Combine(song, "quiet.txt"), Chart("96,96,1000,1,2"));
+            File.WriteAllText(Path.Combine(song, "quiet_info.txt"), Info);
+            Application.dataPath = data;
+            try
+            {
+                UICamera.currentCamera = new GameObject("UICamera").AddComponent<Camera>();
+                Music music = new Music(new NotesParser());
+                MonoBehaviour mono = new GameObject("Loader").AddComponent<BaseLine>();
+                mono.StartCoroutine(new LoadSong(mono, music).LoadSongBase("quiet", null, null, SongDiff.Diff_Normal, default(SongAttr), 2));
+                TestHost.Frames(5);
+                Assert.Null(music.audioMusic);
+                Assert.Contains(log, l => l.Contains("quiet/t@2x.png"));
+                Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+            }
+            finally { Directory.Delete(data, true); }
+        }
+
         // A chart without one of its sections: [Difficulty] and [Events] may be left out, the others are needed.
         [Theory]
         [InlineData("Difficulty", false)]

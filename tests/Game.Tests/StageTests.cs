@@ -13,7 +13,7 @@ namespace Game.Tests
         const string Man = "man|10087_man_hair-0|10020_man_coat-1|10089_man_pant-0|10090_man_shoes-0|30004_man_face-0";
         const string Woman = "woman|10211_woman_hair|10238_woman_coat|10199_woman_pant|10161_woman_shoes-1|30001_woman_face-0";
         readonly IDisposable statics = TestHost.KeepStatics(typeof(SceneLoader), typeof(AnimationStartCamPlay), typeof(InputController),
-            typeof(CameraMoveByFinger), typeof(LoadPlayerModel), typeof(RenderSettings), typeof(LightmapSettings), typeof(UICamera));
+            typeof(CameraMoveByFinger), typeof(LoadPlayerModel), typeof(RenderSettings), typeof(LightmapSettings), typeof(UICamera), typeof(AssetsDirectory));
         readonly string envName = SceneManager.getInstance().envName;
         readonly List<string> log = TestHost.Start();
 
@@ -236,6 +236,30 @@ namespace Game.Tests
             Assert.Equal(7f, Camera.main.transform.position.z, 3);
         }
 
+        // The dancers' bundles fail to download: the element database is tried again by the next load, a dancer
+        // whose base fails is left out and one whose dance fails keeps no dance clips.
+        [Fact]
+        public void DancersWhoseBundlesFailAreLeftOutAndTheElementDatabaseIsLoadedNextTime()
+        {
+            MonoBehaviour mono = new GameObject("Loader").AddComponent<BaseLine>();
+            LoadPlayerModel.elementNeedSkin = null;
+            // No network here: every download from a server fails.
+            AssetsDirectory.BaseURL = "http://cdn.example";
+            mono.StartCoroutine(new LoadPlayerModel(mono, new[] { Man }).InstantiatePlayer(null));
+            TestHost.Frames(3);
+            Assert.Null(LoadPlayerModel.elementNeedSkin);
+
+            AssetsDirectory.BaseURL = string.Empty;
+            LoadPlayerModel dancers = new LoadPlayerModel(mono, new[] { "nobody|10087_man_hair-0", Man, Man });
+            mono.StartCoroutine(dancers.InstantiatePlayer(new[] { "animationskeleton_dance03_feng_chr01_2-55", "nodance", "animationskeleton_dance03_feng_chr03_2-55" }));
+            TestHost.Frames(30);
+            Assert.NotNull(LoadPlayerModel.elementNeedSkin);
+            Assert.Null(dancers.allPlayersBase[0]);
+            Assert.Null(dancers.allPlayersBase[1].animation.GetClip("idleDance"));
+            Assert.True(dancers.allPlayersBase[2].animation.IsPlaying("idleDance"));
+            Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        }
+
         [Fact]
         public void TheAppDrivenStageBuildsTheDancersStartsPausesAndEndsThem()
         {
@@ -358,6 +382,31 @@ namespace Game.Tests
             Assert.Equal("Camera_Anim", camera.transform.parent.name);
             Assert.Equal(270f, camera.transform.localEulerAngles.y, 2);
             Assert.Contains(log, l => l.Contains("NoSuchStage_database.assetbundle"));
+        }
+
+        // A stage whose lightmaps and object bundles are missing, and one with no database: each loader logs and
+        // skips what failed and goes on with the rest.
+        [Fact]
+        public void StageLoadersSkipTheBundlesThatFailToDownload()
+        {
+            string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "stage-" + Guid.NewGuid().ToString("N"));
+            string stage = System.IO.Path.Combine(data, "StreamingAssets", "assetbundles2", "stage");
+            System.IO.Directory.CreateDirectory(stage);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(stage, "Broken_database.assetbundle"), "{ \"mainAsset\": \"Broken_database\", \"assets\": [ "
+                + "{\"name\": \"Broken_database\", \"type\": \"DictionaryHolder\", \"fields\": {\"content\": [\"lightmaps_2\", \"Broken_Stage\", \"ambientLight_0.1_0.2_0.3\"]}} ] }");
+            Application.dataPath = data;
+            try
+            {
+                MonoBehaviour mono = new GameObject("Loader").AddComponent<BaseLine>();
+                mono.StartCoroutine(new LoadScenes(mono, "Broken").LoadDataBase());
+                new GameObject("Stage").AddComponent<SceneLoader>().SceneName = "Broken";
+                new GameObject("NoStage").AddComponent<SceneLoader>().SceneName = "NoSuchStage";
+                new GameObject("FX").AddComponent<StageFXLoader>();
+                TestHost.Frames(5);
+                Assert.Equal(new Color(0.1f, 0.2f, 0.3f), RenderSettings.ambientLight);
+                Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+            }
+            finally { System.IO.Directory.Delete(data, true); }
         }
 
         static string State(BuildingTagCtrl t)
