@@ -18,6 +18,8 @@ public class LoadManagerScreen : LoadManagerBase {
 	/// Only the dancer at index 1 is shown and followed by the camera.
 	/// </summary>
 	IEnumerator Load(){
+		// Blocks ChangeScenes until the dancers and this first scene load finish.
+		isLoading = true;
 		loadPlayerModel = new LoadPlayerModel(this,LoadManager.charactersInfo);
         yield return StartCoroutine(loadPlayerModel.InstantiatePlayer(null));
 
@@ -34,8 +36,6 @@ public class LoadManagerScreen : LoadManagerBase {
 			go.animation.Play("showpose_single1");
 		}
 
-		// Blocks ChangeScenes until this first scene load finishes.
-		isLoading = true;
         loadScenes = new LoadScenes(this, "DancingStageJConcert");
 		yield return StartCoroutine(loadScenes.LoadDataBase());
 		Camera.main.transform.parent = null;

@@ -6,7 +6,8 @@ public class LoadingSceneController : MonoBehaviour {
 	private static string nextSceneName = "sce_japan";
 	
 	/// <summary>
-	/// Each setter also selects whether the tag or the name is used next.
+	/// Each setter also records whether the tag or the name was given. Progress and loading read the
+	/// name, so the tag setter sets it too: each tag is named after its scene.
 	/// </summary>
 	public static SceneTag NextSceneTag 
 	{ 
@@ -14,6 +15,7 @@ public class LoadingSceneController : MonoBehaviour {
 		{
 			useTagAsNext = true; 
 			nextSceneTag = value; 
+			nextSceneName = value.ToString(); 
 		}
 	}
 	
@@ -64,7 +66,7 @@ public class LoadingSceneController : MonoBehaviour {
 
 		loadingProgressSlider.sliderValue = Application.GetStreamProgressForLevel(nextSceneName);
 		progressLabel.text = "" + percentageLoaded;
-		if(Application.GetStreamProgressForLevel(nextSceneName) == 1)
+		if(Application.GetStreamProgressForLevel(nextSceneName) == 1 && !IsInvoking("loadingDone"))
 		{
 			Invoke("loadingDone", 0.1f);
 		}

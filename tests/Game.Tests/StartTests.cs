@@ -66,6 +66,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLoadingSceneLoadsTheSceneNamedByATag()
+        {
+            sceneManager.loadSceneByLoading(SceneTag.DressingRoomScene);
+            TestHost.Frames(7);
+            Assert.Equal("DressingRoomScene", Application.loadedLevelName);
+        }
+
+        [Fact]
         public void PathsAndReplayMessagesLandWhereTheyAreRead()
         {
             Host.Send("MyUIKit.SetHeadPath(2,file:///sdcard/head2.png)");
