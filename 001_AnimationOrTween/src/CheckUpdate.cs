@@ -21,7 +21,7 @@ public class CheckUpdate : MonoBehaviour {
     /// </summary>
     public void SetProgressBarValue(string value) {
         objectProgressBar.SetActiveRecursively(true);
-        objectProgressBar.GetComponent<UISlider>().sliderValue = float.Parse( value );
+        objectProgressBar.GetComponent<UISlider>().sliderValue = float.Parse( value, System.Globalization.CultureInfo.InvariantCulture );
     }
 
     public void SetHideProgressBar() {

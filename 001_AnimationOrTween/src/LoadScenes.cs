@@ -88,7 +88,7 @@ public class LoadScenes : LoadBase
 											// Entries split on '_', so "ambientLight_0.2_0.3_0.4"
 											// gives red 0.2, green 0.3, blue 0.4; the values
 											// themselves must hold no underscore.
-											RenderSettings.ambientLight = new Color (float.Parse (s.Split ('_') [1]), float.Parse (s.Split ('_') [2]), float.Parse (s.Split ('_') [3]));
+											RenderSettings.ambientLight = new Color (float.Parse (s.Split ('_') [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (s.Split ('_') [2], System.Globalization.CultureInfo.InvariantCulture), float.Parse (s.Split ('_') [3], System.Globalization.CultureInfo.InvariantCulture));
 								} else if (s.StartsWith ("cameraRotation_")) {
 										// Camera settings are skipped when the scene has no main
 										// camera.
@@ -101,7 +101,7 @@ public class LoadScenes : LoadBase
 										}
 								} else if (s.StartsWith ("cameraFieldOfView_")) {
 										if (Camera.main != null) {
-												Camera.main.fieldOfView = float.Parse (s.Split ('_') [1]);
+												Camera.main.fieldOfView = float.Parse (s.Split ('_') [1], System.Globalization.CultureInfo.InvariantCulture);
 										}
 								} else if (s.StartsWith ("cameraBackgroundColor_")) {
 										if (Camera.main != null) {
@@ -109,8 +109,8 @@ public class LoadScenes : LoadBase
 										}
 								} else if (s.StartsWith ("cameraClippingPlanes_")) {
 										if (Camera.main != null) {
-												Camera.main.nearClipPlane = float.Parse (s.Split ('_') [1]);
-												Camera.main.farClipPlane = float.Parse (s.Split ('_') [2]);
+												Camera.main.nearClipPlane = float.Parse (s.Split ('_') [1], System.Globalization.CultureInfo.InvariantCulture);
+												Camera.main.farClipPlane = float.Parse (s.Split ('_') [2], System.Globalization.CultureInfo.InvariantCulture);
 										}
 								} else {	
 										// Any entry with no known prefix is taken as the name of
@@ -262,7 +262,7 @@ public class LoadScenes : LoadBase
 		{
 				string[] splitString = vectorString.Split (',', '(', ' ', ')');
 
-				return new Vector3 (float.Parse (splitString [1]), float.Parse (splitString [3]), float.Parse (splitString [5]));
+				return new Vector3 (float.Parse (splitString [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (splitString [3], System.Globalization.CultureInfo.InvariantCulture), float.Parse (splitString [5], System.Globalization.CultureInfo.InvariantCulture));
 	
 		}
 			
@@ -280,7 +280,7 @@ public class LoadScenes : LoadBase
 		{
 				string[] splitString = colorString.Split (',', '(', ' ', ')');
 		
-				return new Color (float.Parse (splitString [1]), float.Parse (splitString [3]), float.Parse (splitString [5]), float.Parse (splitString [7]));
+				return new Color (float.Parse (splitString [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (splitString [3], System.Globalization.CultureInfo.InvariantCulture), float.Parse (splitString [5], System.Globalization.CultureInfo.InvariantCulture), float.Parse (splitString [7], System.Globalization.CultureInfo.InvariantCulture));
 	
 		}
 	

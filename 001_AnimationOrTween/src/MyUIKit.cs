@@ -140,7 +140,7 @@ public class MyUIKit : MonoBehaviour
                     {
                         // Needs at least four comma-separated values in this order: fantastic,
                         // perfect, goodfect, then release error time.
-                        float[] array = Array.ConvertAll<string,float>(infos[i + 1].Split(','), s1 => {return float.Parse(s1);});
+                        float[] array = Array.ConvertAll<string,float>(infos[i + 1].Split(','), s1 => {return float.Parse(s1, System.Globalization.CultureInfo.InvariantCulture);});
                         BaseNode.fantastic = array[0];
                         BaseNode.perfect = array[1];
                         BaseNode.goodfect = array[2];
@@ -149,7 +149,7 @@ public class MyUIKit : MonoBehaviour
                     }
                 case "charmPower":
                     {
-                        float[] array = Array.ConvertAll<string,float>(infos[i + 1].Split(','), s1 => {return float.Parse(s1);});
+                        float[] array = Array.ConvertAll<string,float>(infos[i + 1].Split(','), s1 => {return float.Parse(s1, System.Globalization.CultureInfo.InvariantCulture);});
                         ScoreProcesser.charmPower = array;
                         break;
                     }

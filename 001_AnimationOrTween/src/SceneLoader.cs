@@ -214,7 +214,7 @@ public class SceneLoader : MonoBehaviour {
 						StartCoroutine(loadLightmapsFromAssetbundle());
 					}
 				}else if(str.StartsWith("ambientLight_")){
-					RenderSettings.ambientLight = new Color(float.Parse(str.Split('_')[1]),float.Parse(str.Split('_')[2]),float.Parse(str.Split('_')[3]));
+					RenderSettings.ambientLight = new Color(float.Parse(str.Split('_')[1], System.Globalization.CultureInfo.InvariantCulture),float.Parse(str.Split('_')[2], System.Globalization.CultureInfo.InvariantCulture),float.Parse(str.Split('_')[3], System.Globalization.CultureInfo.InvariantCulture));
 				}else if(str.StartsWith("cameraRotation_")){
 					// Camera entries apply only when useOriginalCameraSettings is set and a main
 					// camera exists; otherwise they are skipped.
@@ -227,7 +227,7 @@ public class SceneLoader : MonoBehaviour {
 					}
 				}else if(str.StartsWith("cameraFieldOfView_")){
 					if(useOriginalCameraSettings && Camera.main!=null){
-						Camera.main.fieldOfView = float.Parse(str.Split('_')[1]);
+						Camera.main.fieldOfView = float.Parse(str.Split('_')[1], System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}else if(str.StartsWith("cameraBackgroundColor_")){
 					if(useOriginalCameraSettings && Camera.main!=null){
@@ -235,8 +235,8 @@ public class SceneLoader : MonoBehaviour {
 					}
 				}else if(str.StartsWith("cameraClippingPlanes_")){
 					if(useOriginalCameraSettings && Camera.main!=null){
-						Camera.main.nearClipPlane = float.Parse(str.Split('_')[1]);
-						Camera.main.farClipPlane = float.Parse(str.Split('_')[2]);
+						Camera.main.nearClipPlane = float.Parse(str.Split('_')[1], System.Globalization.CultureInfo.InvariantCulture);
+						Camera.main.farClipPlane = float.Parse(str.Split('_')[2], System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}else{
 					// Any entry without a known prefix is treated as the ID of an object bundle.
@@ -272,14 +272,14 @@ public class SceneLoader : MonoBehaviour {
 	/// </summary>
 	public static Vector3 stringToVector3(string vectorString){
 		string[] d = vectorString.Split(new char[]{',', '(', ' ', ')'});
-		return new Vector3(float.Parse(d[1]),float.Parse(d[3]),float.Parse(d[5]));
+		return new Vector3(float.Parse(d[1], System.Globalization.CultureInfo.InvariantCulture),float.Parse(d[3], System.Globalization.CultureInfo.InvariantCulture),float.Parse(d[5], System.Globalization.CultureInfo.InvariantCulture));
 	}
 	/// <summary>
 	/// Same layout as stringToVector3 with a fourth value at index 7, e.g. "RGBA(1, 0, 0, 1)".
 	/// </summary>
 	public static Color stringToColor(string colorString){
 		string[] d = colorString.Split(new char[]{',', '(', ' ', ')'});
-		return new Color(float.Parse(d[1]),float.Parse(d[3]),float.Parse(d[5]), float.Parse(d[7]) );
+		return new Color(float.Parse(d[1], System.Globalization.CultureInfo.InvariantCulture),float.Parse(d[3], System.Globalization.CultureInfo.InvariantCulture),float.Parse(d[5], System.Globalization.CultureInfo.InvariantCulture), float.Parse(d[7], System.Globalization.CultureInfo.InvariantCulture) );
 	}
 	void Awake() {
 		// Set this class as an instance so it can be accessed from any sub class.

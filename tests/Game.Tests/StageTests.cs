@@ -16,11 +16,13 @@ namespace Game.Tests
         readonly IDisposable statics = TestHost.KeepStatics(typeof(SceneLoader), typeof(AnimationStartCamPlay), typeof(InputController),
             typeof(CameraMoveByFinger), typeof(LoadPlayerModel), typeof(RenderSettings), typeof(LightmapSettings), typeof(UICamera), typeof(AssetsDirectory));
         readonly string envName = SceneManager.getInstance().envName;
+        readonly CultureInfo culture = CultureInfo.CurrentCulture;
         readonly List<string> log = TestHost.Start();
 
         public void Dispose()
         {
             statics.Dispose();
+            CultureInfo.CurrentCulture = culture;
             SceneManager.getInstance().envName = envName;
             CharacterGenerator.UnloadAllStaticData();
             Player3DModelGenareator.UnloadStaticObjects();
@@ -392,11 +394,13 @@ namespace Game.Tests
             Assert.True(!loop.Find("Element0").gameObject.active && loop.Find("Element1").gameObject.active);
         }
 
+        // The database's decimals read the same on a device whose locale writes a decimal comma.
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void AStageDatabaseSetsTheLightAndOnlyWhenAskedTheCameraAndNamesEachObjectAfterTheStage(bool original)
+        [InlineData(true, "de-DE")]
+        [InlineData(false, "")]
+        public void AStageDatabaseSetsTheLightAndOnlyWhenAskedTheCameraAndNamesEachObjectAfterTheStage(bool original, string locale)
         {
+            CultureInfo.CurrentCulture = new CultureInfo(locale);
             GameObject cam = new GameObject("Main Camera");
             cam.tag = "MainCamera";
             Camera camera = cam.AddComponent<Camera>();

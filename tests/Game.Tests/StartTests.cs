@@ -1,6 +1,7 @@
 // Tests of the start jobs: the native app's messages through MyUIKit/UIKitAdapter, and the scene hops (empty + NextLevel, SceneManager + the loading scene).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using com.welsadex.westar.game.model.unity;
 using Player;
 using UnityEngine;
@@ -36,6 +37,21 @@ namespace Game.Tests
             Host.Send("MyUIKit.SetSongInfo(songName#song_9#songDiff)");
             Assert.Contains("format error", log);
             Assert.Equal("song_3", LoadManager.songName);
+        }
+
+        // The app's dot decimals read the same on a device whose locale writes a decimal comma.
+        [Fact]
+        public void SetSongInfoReadsTheErrorTimesTheSameOnACommaLocale()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Host.Send("MyUIKit.SetSongInfo(songName#song_3#errorTime#0.98,0.9,0.8,0.2#charmPower#0.5,1.5,2)");
+                Assert.Equal(new[] { 0.98f, 0.9f, 0.8f, 0.2f }, new[] { BaseNode.fantastic, BaseNode.perfect, BaseNode.goodfect, MoveNode.releaseErrorTime });
+                Assert.Equal(new[] { 0.5f, 1.5f, 2f }, ScoreProcesser.charmPower);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]
