@@ -107,6 +107,19 @@ namespace Game.Tests
             Assert.Equal("GameScore_assess_S1@2x", panel.scoreLevelSprite.spriteName);
         }
 
+        // The stage's camera sequence, started with the song, plays its three clips once each, in turn.
+        [Fact]
+        public void TheCameraSequencePlaysEachClipOnce()
+        {
+            MusicController mc = Load(Song + "#songDiff#1#props#");
+            Until(() => mc.audioSource.isPlaying, 0.1f, 15f);
+            List<string> played = new List<string>();
+            for (int i = 0; i < 240; i++, Engine.Step(0.05f))
+                foreach (AnimationState s in Camera.main.transform.parent.animation)
+                    if (s.enabled && (played.Count == 0 || played[played.Count - 1] != s.name)) played.Add(s.name);
+            Assert.Equal(new[] { "cam_seq_01", "cam_seq_02", "cam_seq_03" }, played);
+        }
+
         // A miss under both light curtains spends one use of the light curtain only.
         [Fact]
         public void AMissUnderBothLightCurtainsSpendsOnlyOne()

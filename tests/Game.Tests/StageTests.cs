@@ -485,6 +485,8 @@ namespace Game.Tests
         [InlineData("1_6|1_8", "L,L,L")]
         [InlineData("1_7_0|1_4_3", "L,H,L")]
         [InlineData("1_7_0|1_7_1", "L,L,L")]
+        // The hidden building 1 is skipped, and the loop goes on: building 2's arrow is cleared too.
+        [InlineData("2_6|1_7_0|1_6", "L,H,L")]
         public void UpdateBuildingStateSetsTheNamedBuildingsTagAndSkipsAHiddenOne(string messages, string expected)
         {
             TestHost.Load("sce_japan");
