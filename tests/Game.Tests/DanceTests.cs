@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using com.welsadex.westar.game.model.unity;
 using Player;
@@ -563,14 +562,11 @@ namespace Game.Tests
         [Fact]
         public void SliderTimesDoNotFollowTheLocale()
         {
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try
+            using (TestHost.Locale("de-DE"))
             {
                 Music music = Parse(Chart("0,0,500,2,0,L|140:0,1,140.0", "0,437.5,4,1,0,70,1,0"), Info);
                 Assert.Equal(437, music.HitObjectsValues[0].mMoveTime);
             }
-            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         // The drawing helpers that no chart uses: a step longer than a line or a polyline's segment adds no vertex past

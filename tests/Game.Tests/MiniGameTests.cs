@@ -102,13 +102,7 @@ namespace Game.Tests
         [Fact]
         public void AHalfPressedChordCostsALifeAndTheNextSongStillClears()
         {
-            songs = Path.Combine(Path.GetTempPath(), "minigames-" + Guid.NewGuid().ToString("N"));
-            string dir = Path.Combine(songs, "StreamingAssets", "PianoSongs");
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "test1.txt"), "C4 ; E4 ;    ;\n");
-            File.WriteAllText(Path.Combine(dir, "test2.txt"), "C4 ;    ;    ;\n   ; E4 ; G4 ;\n");
-            File.WriteAllText(Path.Combine(dir, "test3.txt"), "C4 ;    ;    ;\n");
-            Application.dataPath = songs;
+            PianoSongs("C4 ; E4 ;    ;\n", "C4 ;    ;    ;\n   ; E4 ; G4 ;\n", "C4 ;    ;    ;\n");
             PianoMiniGameController piano = Load<PianoMiniGameController>("PianoMiniGame");
             PlayerTurn(piano);
             Host.Tap("Key0");
@@ -125,18 +119,24 @@ namespace Game.Tests
         [Fact]
         public void ASongEndingWithARestClearsWithItsLastNote()
         {
-            songs = Path.Combine(Path.GetTempPath(), "minigames-" + Guid.NewGuid().ToString("N"));
-            string dir = Path.Combine(songs, "StreamingAssets", "PianoSongs");
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "test1.txt"), "C4 ;    ;    ;\nrest\n");
-            File.WriteAllText(Path.Combine(dir, "test2.txt"), "   ; E4 ;    ;\n");
-            Application.dataPath = songs;
+            PianoSongs("C4 ;    ;    ;\nrest\n", "   ; E4 ;    ;\n");
             PianoMiniGameController piano = Load<PianoMiniGameController>("PianoMiniGame");
             PlayerTurn(piano);
             Host.Tap("Key0");
             PlayerTurn(piano);
             Assert.Equal(3, Lives(piano.lifeSprite));
             Assert.DoesNotContain("~ErrorOccured", log);
+        }
+
+        // The piano's songs test1, test2, ... in a data folder of the test's own.
+        void PianoSongs(params string[] texts)
+        {
+            songs = Path.Combine(Path.GetTempPath(), "minigames-" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(songs, "StreamingAssets", "PianoSongs");
+            Directory.CreateDirectory(dir);
+            for (int i = 0; i < texts.Length; i++)
+                File.WriteAllText(Path.Combine(dir, "test" + (i + 1) + ".txt"), texts[i]);
+            Application.dataPath = songs;
         }
 
         // One step per line, one column per key: a note where a column has text, a chord where several

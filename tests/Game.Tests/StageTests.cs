@@ -1,7 +1,6 @@
 // Tests of the stage and avatar scenes: login, dressing room, city, training room, studio, pose showcase, the app-driven stage and the update/loading UI, run from the player's builders with the native app's messages; then the stage database lines, UpdateBuildingState's states and the avatar config strings.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using com.welsadex.westar.game.model.unity;
 using Player;
 using UnityEngine;
@@ -16,13 +15,11 @@ namespace Game.Tests
         readonly IDisposable statics = TestHost.KeepStatics(typeof(SceneLoader), typeof(AnimationStartCamPlay), typeof(InputController),
             typeof(CameraMoveByFinger), typeof(LoadPlayerModel), typeof(RenderSettings), typeof(LightmapSettings), typeof(UICamera), typeof(AssetsDirectory));
         readonly string envName = SceneManager.getInstance().envName;
-        readonly CultureInfo culture = CultureInfo.CurrentCulture;
         readonly List<string> log = TestHost.Start();
 
         public void Dispose()
         {
             statics.Dispose();
-            CultureInfo.CurrentCulture = culture;
             SceneManager.getInstance().envName = envName;
             CharacterGenerator.UnloadAllStaticData();
             Player3DModelGenareator.UnloadStaticObjects();
@@ -116,9 +113,7 @@ namespace Game.Tests
         [Fact]
         public void TheGreyScaleReadsTheSameOnADeviceWithADecimalComma()
         {
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try
+            using (TestHost.Locale("de-DE"))
             {
                 TestHost.Load("DressingRoomScene");
                 Host.Send("AvataBuilding.initAvatar(" + Man + ")");
@@ -126,10 +121,6 @@ namespace Game.Tests
                 Host.Send("AvataBuilding.change_avata_node_name()");
                 Material skin = TestHost.Find<AvataBuildingCtrl>().DefaultBoy.transform.Find("Mimi").GetComponent<SkinnedMeshRenderer>().sharedMaterials[0];
                 Assert.Equal(1f, TestHost.Field<Dictionary<string, float>>(skin, "floats")["_GrayScale"]);
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
             }
         }
 
@@ -400,7 +391,7 @@ namespace Game.Tests
         [InlineData(false, "")]
         public void AStageDatabaseSetsTheLightAndOnlyWhenAskedTheCameraAndNamesEachObjectAfterTheStage(bool original, string locale)
         {
-            CultureInfo.CurrentCulture = new CultureInfo(locale);
+            using IDisposable culture = TestHost.Locale(locale);
             GameObject cam = new GameObject("Main Camera");
             cam.tag = "MainCamera";
             Camera camera = cam.AddComponent<Camera>();

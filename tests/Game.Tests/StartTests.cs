@@ -1,7 +1,6 @@
 // Tests of the start jobs: the native app's messages through MyUIKit/UIKitAdapter, and the scene hops (empty + NextLevel, SceneManager + the loading scene).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using com.welsadex.westar.game.model.unity;
 using Player;
 using UnityEngine;
@@ -43,15 +42,12 @@ namespace Game.Tests
         [Fact]
         public void SetSongInfoReadsTheErrorTimesTheSameOnACommaLocale()
         {
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try
+            using (TestHost.Locale("de-DE"))
             {
                 Host.Send("MyUIKit.SetSongInfo(songName#song_3#errorTime#0.98,0.9,0.8,0.2#charmPower#0.5,1.5,2)");
                 Assert.Equal(new[] { 0.98f, 0.9f, 0.8f, 0.2f }, new[] { BaseNode.fantastic, BaseNode.perfect, BaseNode.goodfect, MoveNode.releaseErrorTime });
                 Assert.Equal(new[] { 0.5f, 1.5f, 2f }, ScoreProcesser.charmPower);
             }
-            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

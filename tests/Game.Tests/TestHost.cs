@@ -1,6 +1,7 @@
 // Shared by the tests: the engine stand-in is static, so test classes run one at a time; helpers to start the app, load a scene, step frames, find objects, compare positions and keep statics.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -58,6 +59,21 @@ namespace Game.Tests
                         saved.Add(new KeyValuePair<FieldInfo, object>(field, value is Array a ? a.Clone() : value));
                     }
             return new Restore(saved);
+        }
+
+        /// <summary>Sets the current culture, as a device's locale does; Dispose puts the old one back.</summary>
+        public static IDisposable Locale(string name)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(name);
+            return new Undo(() => CultureInfo.CurrentCulture = culture);
+        }
+
+        sealed class Undo : IDisposable
+        {
+            readonly Action undo;
+            public Undo(Action undo) { this.undo = undo; }
+            public void Dispose() { undo(); }
         }
 
         sealed class Restore : IDisposable
