@@ -58,7 +58,7 @@ namespace Game.Tests
                         object value = field.GetValue(null);
                         saved.Add(new KeyValuePair<FieldInfo, object>(field, value is Array a ? a.Clone() : value));
                     }
-            return new Restore(saved);
+            return new Undo(() => saved.ForEach(kv => kv.Key.SetValue(null, kv.Value)));
         }
 
         /// <summary>Sets the current culture, as a device's locale does; Dispose puts the old one back.</summary>
@@ -69,22 +69,12 @@ namespace Game.Tests
             return new Undo(() => CultureInfo.CurrentCulture = culture);
         }
 
+        /// <summary>Runs the given undo on Dispose.</summary>
         sealed class Undo : IDisposable
         {
             readonly Action undo;
             public Undo(Action undo) { this.undo = undo; }
             public void Dispose() { undo(); }
-        }
-
-        sealed class Restore : IDisposable
-        {
-            readonly List<KeyValuePair<FieldInfo, object>> saved;
-            public Restore(List<KeyValuePair<FieldInfo, object>> saved) { this.saved = saved; }
-            public void Dispose()
-            {
-                foreach (KeyValuePair<FieldInfo, object> kv in saved)
-                    kv.Key.SetValue(null, kv.Value);
-            }
         }
     }
 }
